@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExtraParseInitialization : MonoBehaviour
+{
+	void Awake()
+	{
+		Parse.ParseObject.RegisterSubclass<PlayerInfo>();
+	}
+}
