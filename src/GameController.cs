@@ -137,6 +137,7 @@ public class GameController : SingletonBehaviour<GameController> {
 			// Disabled until UpdateStart enables it, so it does not run before the start sequence.
 			m_player.enabled = false;
 			m_player.name = "Player" + numPlay;
+			m_player.onStateChange += OnPlayerStateChanged;
 		}
 
 		Referee	l_Referee = GameObject.FindObjectOfType<Referee>();

@@ -44,12 +44,12 @@ public class GamePlayUI : ZenvaVio.CustomBehaviour
 	protected virtual void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
 	{
 		// Hide runs before show, so a PLAYING-to-PLAYING change ends up visible.
-		if(GamePlayAttribute.GameState.PLAYING == _prev)
+		if(GamePlayAttribute.GameState.PLAY == _prev)
 		{
 			MakeVisible(false);
 		}
 
-		if(GamePlayAttribute.GameState.PLAYING == _next)
+		if(GamePlayAttribute.GameState.PLAY == _next)
 		{
 			MakeVisible(true);
 		}

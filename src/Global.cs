@@ -7,6 +7,7 @@ public static class Global
         START_SCREEN = 0,
         GAMEPLAY,
         ME_SHOP,
+        WATERPARK,
         MAX
     }
 

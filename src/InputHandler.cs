@@ -82,7 +82,7 @@ public abstract class InputHandler : ZenvaVio.CustomBehaviour {
 
 				// The callback sees the direction, and an entry whose life has just dropped below
 				// zero is still offered once before removal.
-				if ((inputRecieverCallback)(m_inputQueue[l_InputCntr].direction) ||
+				if (inputRecieverCallback(m_inputQueue[l_InputCntr].direction) ||
 				    (l_InputStruct.lifeTime < 0.0f)) {
 					// RemoveAt shifts later entries down, so the counter advances only on the keep
 					// branch.

@@ -69,7 +69,7 @@ public class MangoCounter : GamePlayLabel
 	protected override void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
 	{
 		// Only activates; in other states the object keeps whatever active state it already had.
-		if(GamePlayAttribute.GameState.PLAYING == _next || GamePlayAttribute.GameState.RETRY == _next)
+		if(GamePlayAttribute.GameState.PLAY == _next || GamePlayAttribute.GameState.RETRY == _next)
 		{
 			gameObject.SetActive(true);
 		}

@@ -41,8 +41,8 @@ public class RunXTimeAchievement : AchievementLogic
 
     private void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
     {
-        // A round counts once, when the state changes to AFTRGAME.
-        if(_next == GamePlayAttribute.GameState.AFTRGAME)
+        // A round counts once, when the state changes to OVER.
+        if(_next == GamePlayAttribute.GameState.OVER)
         {
             IncreaseProgress(1.0f);
         }

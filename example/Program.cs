@@ -1,0 +1,128 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Host;
+
+/// <summary>
+/// The game's start, doing Unity's part: loads the boot scene and runs 30 frames a second. Keys:
+/// A/D/W/S move, P pause, Enter presses the open popup's confirm button (or Play), Esc the back
+/// key, Q quits. Piped input is read one character a frame without waiting; an Enter typed while
+/// booting waits for the start screen. Options: --frames N stops after N frames, --log shows the
+/// engine's log.
+/// </summary>
+public static class Program
+{
+	public static int Main(string[] _args)
+	{
+		int frames = int.MaxValue;
+		int index = Array.IndexOf(_args, "--frames");
+		if (index >= 0 && index + 1 < _args.Length) { frames = int.Parse(_args[index + 1]); }
+		Engine.mute = Array.IndexOf(_args, "--log") < 0;
+		bool piped = Console.IsInputRedirected;
+
+		// A console is a desktop: the keyboard steers.
+		Engine.platform = RuntimePlatform.LinuxPlayer;
+		Engine.prefsPath = Path.Combine(Directory.GetCurrentDirectory(), "playerprefs.txt");
+		Scenes.Register();
+		Application.LoadLevel(Scenes.BOOT);
+
+		Stopwatch clock = Stopwatch.StartNew();
+		KeyCode held = KeyCode.None;
+		bool enter = false;
+		int errors = 0;
+		for (int frame = 1; frame <= frames; frame++)
+		{
+			if (KeyCode.None != held) { Engine.SetKey(held, false); held = KeyCode.None; }
+			if (!enter)
+			{
+				char c = ReadKey(piped);
+				enter = '\n' == c;
+				held = Key(c);
+				if ('q' == c) { break; }
+				if ('p' == c) { Press(UnityEngine.Object.FindObjectOfType<PauseButton>()); }
+				if (KeyCode.None != held) { Engine.SetKey(held, true); }
+			}
+			if (enter) { Engine.SetKey(held = KeyCode.Return, true); }
+
+			Engine.Step();
+
+			// Like a tap: the key is down during the frame, the click comes at its end.
+			if (enter) { enter = !Press(ConfirmButton()) && Scenes.BOOT == Application.loadedLevelName; }
+			for (; errors < Engine.exceptions.Count; errors++) { Console.WriteLine("! " + Engine.exceptions[errors].Message); }
+			if (0 == frame % 30) { Console.WriteLine(Status(frame)); }
+			if (!piped)
+			{
+				int wait = (int)(frame * Engine.frameTime * 1000f - clock.ElapsedMilliseconds);
+				if (wait > 0) { Thread.Sleep(wait); }
+			}
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	static char ReadKey(bool _piped)
+	{
+		if (_piped)
+		{
+			int c = Console.In.Read();
+			return c < 0 ? '\0' : char.ToLowerInvariant((char)c);
+		}
+		if (!Console.KeyAvailable) { return '\0'; }
+		ConsoleKeyInfo key = Console.ReadKey(true);
+		if (ConsoleKey.Enter == key.Key) { return '\n'; }
+		return ConsoleKey.Escape == key.Key ? '\x1b' : char.ToLowerInvariant(key.KeyChar);
+	}
+
+	static KeyCode Key(char _c)
+	{
+		switch (_c)
+		{
+		case 'a': return KeyCode.A;
+		case 'd': return KeyCode.D;
+		case 'w': return KeyCode.W;
+		case 's': return KeyCode.S;
+		case '\x1b': return KeyCode.Escape;
+		}
+		return KeyCode.None;
+	}
+
+	static bool Press(Component _button)
+	{
+		if (null == _button) { return false; }
+		_button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>
+	/// The confirm button (or the only button) of the open popup whose child popup is closed,
+	/// else the scene's Play button.
+	/// </summary>
+	public static UIButton ConfirmButton()
+	{
+		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
+		{
+			if (null != popup.activeChild && popup.activeChild.gameObject.activeInHierarchy) { continue; }
+			foreach (string field in new string[] { "m_confirmButton", "m_cancelButton", "m_denyButton" })
+			{
+				UIButton button = Scenes.Get(popup, field) as UIButton;
+				if (null != button && button.gameObject.activeInHierarchy) { return button; }
+			}
+		}
+		GameObject play = GameObject.Find("Play");
+		return null == play ? null : play.GetComponent<UIButton>();
+	}
+
+	public static string Status(int _frame)
+	{
+		GamePlayAttribute data = GamePlayAttribute.instance;
+		PlayerScore score = PlayerScore.instance;
+		PlayerPersistantData info = PlayerPersistantData.instance;
+		bool run = null != data && null != score;
+		return string.Format("{0,4}s {1,-13} state={2,-6} distance={3,5} score={4,5} mangoes={5,3} lives={6} currency={7}",
+			_frame / 30, Application.loadedLevelName, run ? data.gameState.ToString() : "-",
+			run ? ((int)score.distance).ToString() : "-", run ? score.currentScore.ToString() : "-",
+			run ? data.mango.ToString() : "-", run ? data.life.ToString() : "-", null == info ? "-" : info.currency.ToString());
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A character that can kick what it runs into.
+/// </summary>
+public interface IKickable {
+	void Kick();
+}

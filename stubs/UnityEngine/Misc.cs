@@ -1,0 +1,206 @@
+// Stand-in for the Unity engine (not rebuilt): time, input, screen, application, logging, PlayerPrefs, layers, WWW, Social.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine.Host;
+
+namespace UnityEngine {
+	public static class Time {
+		public static float time { get { return (float)Engine.s_time; } }
+		public static float deltaTime { get { return Engine.frameTime * Engine.s_timeScale; } }
+		public static float fixedDeltaTime { get { return deltaTime; } }
+		public static float unscaledDeltaTime { get { return Engine.frameTime; } }
+		public static float realtimeSinceStartup { get { return (float)Engine.s_realtime; } }
+		public static float timeScale { get { return Engine.s_timeScale; } set { Engine.s_timeScale = value; } }
+		public static int frameCount { get { return Engine.s_frame; } }
+	}
+
+	public static class Screen {
+		public static int width { get { return Engine.screenWidth; } }
+		public static int height { get { return Engine.screenHeight; } }
+	}
+
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+	public static class Application {
+		public static RuntimePlatform platform { get { return Engine.platform; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static int loadedLevel { get { return Engine.s_loadedLevel; } }
+		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
+		public static void LoadLevel(string name) { Engine.LoadLevel(name, -1, false); }
+		public static void LoadLevel(int index) { Engine.LoadLevel(null, index, false); }
+		public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, -1, true); }
+		public static void LoadLevelAdditive(int index) { Engine.LoadLevel(null, index, true); }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+	}
+
+	public static class Debug {
+		static void Write(string prefix, object message) { if (!Engine.mute) Console.WriteLine(prefix + message); }
+		public static void Log(object message) { Write("", message); }
+		public static void Log(object message, Object context) { Write("", message); }
+		public static void LogWarning(object message) { Write("Warning: ", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+		public static void LogException(Exception exception) { Write("Exception: ", exception); }
+	}
+
+	// In memory; Save() writes them to Engine.prefsPath, one "type<TAB>key<TAB>value" line each.
+	public static class PlayerPrefs {
+		static Dictionary<string, object> s_prefs = new Dictionary<string, object>();
+
+		public static void SetInt(string key, int value) { s_prefs[key] = value; }
+		public static void SetFloat(string key, float value) { s_prefs[key] = value; }
+		public static void SetString(string key, string value) { s_prefs[key] = value; }
+		public static int GetInt(string key, int defaultValue = 0) { object v; return s_prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0) { object v; return s_prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { object v; return s_prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
+		public static bool HasKey(string key) { return s_prefs.ContainsKey(key); }
+		public static void DeleteKey(string key) { s_prefs.Remove(key); }
+		public static void DeleteAll() { s_prefs.Clear(); }
+
+		public static void Save() {
+			if (Engine.s_prefsPath == null) return;
+			StringBuilder sb = new StringBuilder();
+			foreach (KeyValuePair<string, object> p in s_prefs) {
+				string type = p.Value is int ? "i" : p.Value is float ? "f" : "s";
+				string value = p.Value is float ? ((float)p.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
+				sb.Append(type).Append('\t').Append(Escape(p.Key)).Append('\t').Append(Escape(value)).Append('\n');
+			}
+			File.WriteAllText(Engine.s_prefsPath, sb.ToString());
+		}
+		internal static void Load(string path) {
+			s_prefs.Clear();
+			if (path == null || !File.Exists(path)) return;
+			foreach (string line in File.ReadAllLines(path)) {
+				string[] f = line.Split('\t');
+				if (f.Length != 3) continue;
+				string key = Unescape(f[1]), value = Unescape(f[2]);
+				if (f[0] == "i") s_prefs[key] = int.Parse(value, CultureInfo.InvariantCulture);
+				else if (f[0] == "f") s_prefs[key] = float.Parse(value, CultureInfo.InvariantCulture);
+				else s_prefs[key] = value;
+			}
+		}
+		static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
+		static string Unescape(string s) {
+			StringBuilder sb = new StringBuilder();
+			for (int i = 0; i < s.Length; i++) {
+				if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
+				char c = s[++i];
+				sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
+			}
+			return sb.ToString();
+		}
+	}
+
+	public enum KeyCode {
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch {
+		public int fingerId;
+		public Vector2 position, deltaPosition;
+		public float deltaTime;
+		public int tapCount;
+		public TouchPhase phase;
+		public Touch(int fingerId, Vector2 position, TouchPhase phase) : this() { this.fingerId = fingerId; this.position = position; this.phase = phase; tapCount = 1; }
+	}
+
+	public static class Input {
+		public static bool GetKey(KeyCode key) { return Engine.s_keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return Engine.s_keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return Engine.s_keysUp.Contains(key); }
+		public static bool anyKey { get { return Engine.s_keys.Count > 0 || Array.IndexOf(Engine.s_mouse, true) >= 0; } }
+		public static bool anyKeyDown { get { return Engine.s_keysDown.Count > 0 || Array.IndexOf(Engine.s_mouseDown, true) >= 0; } }
+		public static bool GetMouseButton(int button) { return Engine.s_mouse[button]; }
+		public static bool GetMouseButtonDown(int button) { return Engine.s_mouseDown[button]; }
+		public static bool GetMouseButtonUp(int button) { return Engine.s_mouseUp[button]; }
+		public static Vector3 mousePosition { get { return Engine.s_mousePos; } }
+		public static int touchCount { get { return Engine.s_touches.Length; } }
+		public static Touch GetTouch(int index) { return Engine.s_touches[index]; }
+		public static Touch[] touches { get { return (Touch[])Engine.s_touches.Clone(); } }
+	}
+
+	public struct LayerMask {
+		int m_mask;
+		public int value { get { return m_mask; } set { m_mask = value; } }
+		public static implicit operator int(LayerMask mask) { return mask.m_mask; }
+		public static implicit operator LayerMask(int mask) { LayerMask m = new LayerMask(); m.m_mask = mask; return m; }
+		public static int NameToLayer(string layerName) { int i; return layerName != null && Engine.s_layers.TryGetValue(layerName, out i) ? i : -1; }
+		public static string LayerToName(int layer) { foreach (KeyValuePair<string, int> p in Engine.s_layers) if (p.Value == layer) return p.Key; return ""; }
+	}
+
+	// A file:// URL or a plain path is read at once; this machine has no network, so any other URL ends with an error.
+	public sealed class WWW : IDisposable {
+		public readonly string url;
+		public byte[] bytes { get; private set; }
+		public string error { get; private set; }
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1; } }
+		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
+		public WWW(string url) {
+			this.url = url;
+			string path = url.StartsWith("file://") ? url.Substring(7) : url.Contains("://") ? null : url;
+			if (path == null) error = "Could not resolve host: " + url;
+			else {
+				try { bytes = File.ReadAllBytes(path); }
+				catch (Exception e) { error = e.Message; }
+			}
+		}
+		public Texture2D texture {
+			get {
+				Texture2D t = new Texture2D(8, 8);
+				byte[] b = bytes;
+				if (b != null && b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G') {
+					t.width = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
+					t.height = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
+				}
+				t.name = url;
+				return t;
+			}
+		}
+		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
+		public void Dispose() { }
+	}
+
+	public static class Social {
+		internal static SocialPlatforms.LocalUser s_user = new SocialPlatforms.LocalUser();
+		public static SocialPlatforms.ILocalUser localUser { get { return s_user; } }
+		public static void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI"); }
+		public static void ShowAchievementsUI() { Debug.Log("Social.ShowAchievementsUI"); }
+		public static void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("Social.ReportScore " + board + " " + score); if (callback != null) callback(s_user.authenticated); }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Debug.Log("Social.ReportProgress " + achievementID + " " + progress); if (callback != null) callback(s_user.authenticated); }
+	}
+}
+
+namespace UnityEngine.SocialPlatforms {
+	public interface ILocalUser {
+		void Authenticate(Action<bool> callback);
+		bool authenticated { get; }
+		bool underage { get; }
+		string userName { get; }
+		string id { get; }
+	}
+
+	// Game Center, a sign-in service: answers what the host set in Engine.gameCenterAnswer.
+	internal sealed class LocalUser : ILocalUser {
+		public bool authenticated { get; private set; }
+		public bool underage { get { return false; } }
+		public string userName { get { return authenticated ? "Player" : ""; } }
+		public string id { get { return authenticated ? "G:1" : "0"; } }
+		public void Authenticate(Action<bool> callback) {
+			authenticated = Engine.gameCenterAnswer;
+			Debug.Log("Social.localUser.Authenticate: " + authenticated);
+			if (callback != null) callback(authenticated);
+		}
+	}
+}
