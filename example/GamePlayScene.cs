@@ -4,9 +4,10 @@ using UnityEngine.Host;
 public static partial class Scenes
 {
 	/// <summary>
-	/// The run: game data, GamePlayInit with the four managers, GameController with the player,
-	/// referee, camera and walls, the scoring systems and sounds, then the HUD and popups. Objects
-	/// wake in the order they are made, so GamePlayAttribute comes first.
+	/// The run: game data, GamePlayInit with the four managers, the HUD and popups, GameController
+	/// with the player, referee, camera and walls, the scoring systems and sounds. Objects wake and
+	/// start in the order they are made: the managers exist when the HUD wakes, and the HUD has
+	/// started (hiding its popups) before GameController.Start sets PLAY.
 	/// </summary>
 	public static void BuildGamePlay()
 	{
@@ -19,11 +20,12 @@ public static partial class Scenes
 			"m_itemManagerPrefab", ItemManagerPrefab(),
 			"m_levelManagerPrefab", LevelManagerPrefab(),
 			"m_obstacleManagerPrefab", Prefab<ObstacleManager>("ObstacleManager"));
+		BuildHud();
 
 		GameObject game = new GameObject("GameController");
 		Add<GameController>(game, "playerPref", PlayerPrefab(), "refereerPref", Prefab<Referee>("Referee"),
 			"refereeStart", new Vector3(0f, 0f, -3f), "m_retryCost", 10,
-			"m_gamePlayCameraPrefab", Prefab<GamePlayCamera>("GamePlayCamera"), "m_cameraStartPos", new Vector3(0f, 3f, -5f),
+			"m_gamePlayCameraPrefab", CameraPrefab(), "m_cameraStartPos", new Vector3(0f, 3f, -5f),
 			"m_invisibleWallPrefabs", new GameObject[] { Wall(-1), Wall(1) });
 		game.AddComponent<ScoringSystem>();
 		game.AddComponent<LevellingSystem>();
@@ -34,8 +36,6 @@ public static partial class Scenes
 		Add<CoinSfxPlayer>(game, "m_sfxList", new string[] { "PC_MANGO_1", "PC_MANGO_2", "PC_MANGO_3" });
 		game.AddComponent<ItemSfxPlayer>();
 		game.AddComponent<ObstacleSfxPlayer>();
-
-		BuildHud();
 	}
 
 #region Track
@@ -52,6 +52,13 @@ public static partial class Scenes
 		Transform root = Node("CameraRoot", go.transform).transform;
 		root.localPosition = new Vector3(0f, 3f, -5f);
 		return Set(player, "m_cameraRoot", root);
+	}
+
+	static GamePlayCamera CameraPrefab()
+	{
+		GamePlayCamera camera = Prefab<GamePlayCamera>("GamePlayCamera");
+		camera.gameObject.AddComponent<Camera>();
+		return camera;
 	}
 
 	static GameObject Wall(int _side)
@@ -188,11 +195,13 @@ public static partial class Scenes
 		go = Node("ReplayCountDown", ui);
 		ReplayCountDown replay = Add<ReplayCountDown>(go, "m_realTime", true, "m_counter", Label("Counter", go.transform));
 
+		// The child popup starts inactive: the parent's Awake wakes it for a moment to anchor it.
 		ContinuePopup retry = Popup<ContinuePopup>("ContinuePopup", ui, "Continue", null, "GiveUp");
 		Transform t = retry.transform;
+		Popup notEnough = Popup<Popup>("NotEnoughMango", t, null, null, "OK");
+		notEnough.gameObject.SetActive(false);
 		Set(retry, "m_buttonLabel", Label("Cost", t), "m_messages", Localize("Message", t, "LBL_CONTINUE_MESSAGE"),
-			"m_progressBar", Add<UIProgressBar>("WaitBar", t), "m_replayCountDown", replay,
-			"m_notEnoughMangoPopup", Popup<Popup>("NotEnoughMango", t, null, null, "OK"));
+			"m_progressBar", Add<UIProgressBar>("WaitBar", t), "m_replayCountDown", replay, "m_notEnoughMangoPopup", notEnough);
 
 		go = Node("PowerMeter", ui);
 		GameObject count = Node("CountDown", go.transform);

@@ -8,9 +8,9 @@ using UnityEngine.Host;
 /// <summary>
 /// The game's start, doing Unity's part: loads the boot scene and runs 30 frames a second. Keys:
 /// A/D/W/S move, P pause, Enter presses the open popup's confirm button (or Play), Esc the back
-/// key, Q quits. Piped input is read one character a frame without waiting; an Enter typed while
-/// booting waits for the start screen. Options: --frames N stops after N frames, --log shows the
-/// engine's log.
+/// key, Q quits. Piped input is read one character a frame without waiting (any other character
+/// is an idle frame); an Enter typed while a scene boots or loads waits for it. --frames N stops
+/// after N frames, --log shows the engine's log.
 /// </summary>
 public static class Program
 {
@@ -46,17 +46,25 @@ public static class Program
 			}
 			if (enter) { Engine.SetKey(held = KeyCode.Return, true); }
 
+			string scene = Application.loadedLevelName;
 			Engine.Step();
+			bool loaded = scene != Application.loadedLevelName;
 
-			// Like a tap: the key is down during the frame, the click comes at its end.
-			if (enter) { enter = !Press(ConfirmButton()) && Scenes.BOOT == Application.loadedLevelName; }
+			// Like a tap: the key is down during the frame, the click comes at its end. A scene
+			// that is booting or has just loaded takes no click yet.
+			if (enter && !loaded && Scenes.BOOT != scene) { enter = false; Press(ConfirmButton()); }
 			for (; errors < Engine.exceptions.Count; errors++) { Console.WriteLine("! " + Engine.exceptions[errors].Message); }
-			if (0 == frame % 30) { Console.WriteLine(Status(frame)); }
+			if (loaded || 0 == frame % 30) { Console.WriteLine(Status(frame)); }
 			if (!piped)
 			{
 				int wait = (int)(frame * Engine.frameTime * 1000f - clock.ElapsedMilliseconds);
 				if (wait > 0) { Thread.Sleep(wait); }
 			}
+		}
+		// Quitting destroys the scene, as Unity does (the achievements save in OnDestroy).
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		{
+			if (null != go && null == go.transform.parent) { UnityEngine.Object.DestroyImmediate(go); }
 		}
 		PlayerPrefs.Save();
 		return 0;
@@ -120,8 +128,8 @@ public static class Program
 		PlayerScore score = PlayerScore.instance;
 		PlayerPersistantData info = PlayerPersistantData.instance;
 		bool run = null != data && null != score;
-		return string.Format("{0,4}s {1,-13} state={2,-6} distance={3,5} score={4,5} mangoes={5,3} lives={6} currency={7}",
-			_frame / 30, Application.loadedLevelName, run ? data.gameState.ToString() : "-",
+		return string.Format("{0,6:0.0}s {1,-13} state={2,-6} distance={3,5} score={4,5} mangoes={5,3} lives={6} currency={7}",
+			_frame * Engine.frameTime, Application.loadedLevelName, run ? data.gameState.ToString() : "-",
 			run ? ((int)score.distance).ToString() : "-", run ? score.currentScore.ToString() : "-",
 			run ? data.mango.ToString() : "-", run ? data.life.ToString() : "-", null == info ? "-" : info.currency.ToString());
 	}

@@ -32,9 +32,7 @@ public class LevelObject : CustomBehaviour {
 
 	private void SetVisible(bool _visible) {
 		isHidden = !_visible;
-		if (null != collider) {
-			collider.enabled = _visible;
-		}
+		collider.enabled = _visible;
 		foreach (Renderer r in m_renderers) {
 			r.enabled = _visible;
 		}

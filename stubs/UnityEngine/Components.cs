@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): built-in components and assets (colliders, renderers, animation, textures...), data only.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -74,7 +73,6 @@ namespace UnityEngine {
 			set { m_material = value; m_ownMaterial = true; }
 		}
 	}
-	public class MeshRenderer : Renderer { }
 
 	public class Mesh : Object {
 		public Bounds bounds;
@@ -86,24 +84,15 @@ namespace UnityEngine {
 
 	public class Projector : Behaviour {
 		public float orthographicSize = 10;
-		public bool orthographic;
 	}
 
 	public class ParticleSystem : Component {
 		public bool enableEmission = true;
-		[SerializeField] bool m_playing = true;
-		public bool isPlaying { get { return m_playing; } }
-		public void Play() { m_playing = true; }
-		public void Stop() { m_playing = false; }
 	}
 
-	public class Camera : Behaviour {
-		public bool orthographic;
-		public float orthographicSize = 5, fieldOfView = 60, depth;
-		public int cullingMask = -1;
-	}
+	public class Camera : Behaviour { }
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class AnimationClip : Object {
 		public float length = 1;
@@ -116,31 +105,27 @@ namespace UnityEngine {
 		public AnimationClip clip;
 		public float time, speed = 1;
 		public bool enabled;
-		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return clip.length > 0 ? time / clip.length : 1; } set { time = value * clip.length; } }
 	}
 
 	// Plays clips for their length in scaled time; a looping clip's time keeps growing, as in Unity.
-	public class Animation : Behaviour, IEnumerable {
+	public class Animation : Behaviour {
 		[SerializeField] AnimationClip m_clip;
 		[SerializeField] List<AnimationClip> m_clips = new List<AnimationClip>();
 		[SerializeField] List<string> m_names = new List<string>();
 		List<AnimationState> m_states;
-		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 
 		public AnimationClip clip { get { return m_clip; } set { m_clip = value; if (value != null && GetClip(value.name) == null) AddClip(value, value.name); } }
 		public void AddClip(AnimationClip clip, string newName) {
 			m_clips.Add(clip); m_names.Add(newName);
-			if (m_states != null) States().Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
+			if (m_states != null) m_states.Add(new AnimationState { name = newName, clip = clip });
 		}
 		public AnimationClip GetClip(string name) { int i = m_names.IndexOf(name); return i < 0 ? null : m_clips[i]; }
-		public int GetClipCount() { return m_clips.Count; }
 		List<AnimationState> States() {
 			if (m_states == null) {
 				m_states = new List<AnimationState>();
-				for (int i = 0; i < m_clips.Count; i++) m_states.Add(new AnimationState { name = m_names[i], clip = m_clips[i], wrapMode = m_clips[i].wrapMode });
+				for (int i = 0; i < m_clips.Count; i++) m_states.Add(new AnimationState { name = m_names[i], clip = m_clips[i] });
 			}
 			return m_states;
 		}
@@ -155,18 +140,14 @@ namespace UnityEngine {
 			st.enabled = true;
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
 		public void Stop() { foreach (AnimationState s in States()) { s.enabled = false; s.time = 0; } }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
 		public void Rewind() { foreach (AnimationState s in States()) s.time = 0; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-		public IEnumerator GetEnumerator() { return States().ToArray().GetEnumerator(); }
 
 		internal void Advance(float dt) {
 			foreach (AnimationState s in States()) {
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
-				WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				WrapMode w = s.clip.wrapMode;
 				if (w == WrapMode.ClampForever) s.time = Math.Min(s.time, s.length);
 				else if (w != WrapMode.Loop && w != WrapMode.PingPong && s.time >= s.length) { s.enabled = false; s.time = 0; }
 			}

@@ -43,8 +43,8 @@ namespace UnityEngine.Host {
 		public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }
 
 		public static void SetKey(KeyCode key, bool down) {
-			if (down && s_keys.Add(key)) s_keysDown.Add(key);
-			else if (!down && s_keys.Remove(key)) s_keysUp.Add(key);
+			if (!down) s_keys.Remove(key);
+			else if (s_keys.Add(key)) s_keysDown.Add(key);
 		}
 		public static void SetMouse(int button, bool down, Vector3 position) {
 			s_mousePos = position;
@@ -71,7 +71,7 @@ namespace UnityEngine.Host {
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroys.Clear(); s_loads.Clear(); s_scenes.Clear();
 			s_deferred.Clear(); s_overlaps.Clear(); exceptions.Clear(); s_defer = 0; s_inFrame = false;
 			s_time = s_realtime = 0; s_frame = 0; s_timeScale = 1; frameTime = 1f / 30f;
-			s_keys.Clear(); s_keysDown.Clear(); s_keysUp.Clear(); s_touches = new Touch[0]; s_mousePos = Vector3.zero;
+			s_keys.Clear(); s_keysDown.Clear(); s_touches = new Touch[0]; s_mousePos = Vector3.zero;
 			for (int i = 0; i < 3; i++) s_mouse[i] = s_mouseDown[i] = s_mouseUp[i] = false;
 			s_prefsPath = null; PlayerPrefs.DeleteAll();
 			s_layers = BuiltInLayers();
@@ -93,7 +93,7 @@ namespace UnityEngine.Host {
 		internal static double s_time, s_realtime;
 		internal static int s_frame;
 		internal static float s_timeScale = 1;
-		internal static HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>();
 		internal static bool[] s_mouse = new bool[3], s_mouseDown = new bool[3], s_mouseUp = new bool[3];
 		internal static Vector3 s_mousePos;
 		internal static Touch[] s_touches = new Touch[0];
@@ -144,7 +144,7 @@ namespace UnityEngine.Host {
 			s_time += frameTime * s_timeScale;
 			s_realtime += frameTime;
 			s_frame++;
-			s_keysDown.Clear(); s_keysUp.Clear(); s_touches = new Touch[0];
+			s_keysDown.Clear(); s_touches = new Touch[0];
 			for (int i = 0; i < 3; i++) s_mouseDown[i] = s_mouseUp[i] = false;
 		}
 

@@ -10,7 +10,6 @@ namespace UnityEngine {
 	public static class Time {
 		public static float time { get { return (float)Engine.s_time; } }
 		public static float deltaTime { get { return Engine.frameTime * Engine.s_timeScale; } }
-		public static float fixedDeltaTime { get { return deltaTime; } }
 		public static float unscaledDeltaTime { get { return Engine.frameTime; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.s_realtime; } }
 		public static float timeScale { get { return Engine.s_timeScale; } set { Engine.s_timeScale = value; } }
@@ -27,7 +26,6 @@ namespace UnityEngine {
 	public static class Application {
 		public static RuntimePlatform platform { get { return Engine.platform; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int loadedLevel { get { return Engine.s_loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
 		public static void LoadLevel(string name) { Engine.LoadLevel(name, -1, false); }
@@ -45,7 +43,6 @@ namespace UnityEngine {
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 	}
 
 	// In memory; Save() writes them to Engine.prefsPath, one "type<TAB>key<TAB>value" line each.
@@ -58,7 +55,6 @@ namespace UnityEngine {
 		public static int GetInt(string key, int defaultValue = 0) { object v; return s_prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0) { object v; return s_prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return s_prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static bool HasKey(string key) { return s_prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { s_prefs.Remove(key); }
 		public static void DeleteAll() { s_prefs.Clear(); }
 
@@ -118,8 +114,6 @@ namespace UnityEngine {
 	public static class Input {
 		public static bool GetKey(KeyCode key) { return Engine.s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Engine.s_keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return Engine.s_keysUp.Contains(key); }
-		public static bool anyKey { get { return Engine.s_keys.Count > 0 || Array.IndexOf(Engine.s_mouse, true) >= 0; } }
 		public static bool anyKeyDown { get { return Engine.s_keysDown.Count > 0 || Array.IndexOf(Engine.s_mouseDown, true) >= 0; } }
 		public static bool GetMouseButton(int button) { return Engine.s_mouse[button]; }
 		public static bool GetMouseButtonDown(int button) { return Engine.s_mouseDown[button]; }
@@ -127,25 +121,21 @@ namespace UnityEngine {
 		public static Vector3 mousePosition { get { return Engine.s_mousePos; } }
 		public static int touchCount { get { return Engine.s_touches.Length; } }
 		public static Touch GetTouch(int index) { return Engine.s_touches[index]; }
-		public static Touch[] touches { get { return (Touch[])Engine.s_touches.Clone(); } }
 	}
 
 	public struct LayerMask {
 		int m_mask;
-		public int value { get { return m_mask; } set { m_mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.m_mask; }
 		public static implicit operator LayerMask(int mask) { LayerMask m = new LayerMask(); m.m_mask = mask; return m; }
 		public static int NameToLayer(string layerName) { int i; return layerName != null && Engine.s_layers.TryGetValue(layerName, out i) ? i : -1; }
-		public static string LayerToName(int layer) { foreach (KeyValuePair<string, int> p in Engine.s_layers) if (p.Value == layer) return p.Key; return ""; }
 	}
 
 	// A file:// URL or a plain path is read at once; this machine has no network, so any other URL ends with an error.
-	public sealed class WWW : IDisposable {
+	public sealed class WWW {
 		public readonly string url;
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public WWW(string url) {
 			this.url = url;
@@ -169,16 +159,12 @@ namespace UnityEngine {
 			}
 		}
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-		public void Dispose() { }
 	}
 
 	public static class Social {
 		internal static SocialPlatforms.LocalUser s_user = new SocialPlatforms.LocalUser();
 		public static SocialPlatforms.ILocalUser localUser { get { return s_user; } }
 		public static void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI"); }
-		public static void ShowAchievementsUI() { Debug.Log("Social.ShowAchievementsUI"); }
-		public static void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("Social.ReportScore " + board + " " + score); if (callback != null) callback(s_user.authenticated); }
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Debug.Log("Social.ReportProgress " + achievementID + " " + progress); if (callback != null) callback(s_user.authenticated); }
 	}
 }
 

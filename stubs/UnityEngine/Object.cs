@@ -11,7 +11,6 @@ namespace UnityEngine {
 		internal bool m_destroyed;
 		string m_name = "";
 		public virtual string name { get { return m_name; } set { m_name = value; } }
-		public int GetInstanceID() { return m_id; }
 		internal Object CloneRaw() { Object o = (Object)MemberwiseClone(); o.m_id = ++s_nextId; return o; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
@@ -62,7 +61,6 @@ namespace UnityEngine {
 			m_components.Add(t);
 			Engine.s_objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (Type c in components) AddComponent(c); }
 
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
@@ -115,9 +113,6 @@ namespace UnityEngine {
 			if (live) foreach (Component c in m_components.ToArray()) if (c is MonoBehaviour && !c.m_destroyed) found |= Engine.Call((MonoBehaviour)c, methodName, value);
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>()) Engine.Call(mb, methodName, value);
-		}
 
 		public static GameObject Find(string name) {
 			foreach (GameObject go in Engine.s_objects) if (go.name == name && go.live) return go;
@@ -137,7 +132,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go.transform; } }
 		public override string name { get { return m_go.name; } set { m_go.name = value; } }
-		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return m_go.GetComponent(t); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
@@ -148,7 +142,6 @@ namespace UnityEngine {
 		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_go.BroadcastMessage(methodName, value, options); }
 		public Collider collider { get { return m_go.collider; } }
 		public Rigidbody rigidbody { get { return m_go.rigidbody; } }
 		public Renderer renderer { get { return m_go.renderer; } }
@@ -157,9 +150,7 @@ namespace UnityEngine {
 		public ParticleSystem particleSystem { get { return m_go.particleSystem; } }
 	}
 
-	public enum Space { World, Self }
-
-	public sealed class Transform : Component, IEnumerable {
+	public sealed class Transform : Component {
 		internal Transform m_parent;
 		internal List<Transform> m_children = new List<Transform>();
 		internal Vector3 m_pos, m_scale = Vector3.one;
@@ -177,19 +168,6 @@ namespace UnityEngine {
 			set { m_rot = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale); } }
-		public Vector3 eulerAngles { get { return ToEuler(rotation); } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return ToEuler(m_rot); } set { m_rot = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
-		static Vector3 ToEuler(Quaternion q) {
-			float sx = 2 * (q.w * q.x - q.y * q.z);
-			float x = Mathf.Abs(sx) >= 1 ? Mathf.Sign(sx) * 90 : (float)Math.Asin(sx) * Mathf.Rad2Deg;
-			float y = Mathf.Atan2(2 * (q.w * q.y + q.x * q.z), 1 - 2 * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
-			float z = Mathf.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
-			return new Vector3(Mathf.Repeat(x, 360), Mathf.Repeat(y, 360), Mathf.Repeat(z, 360));
-		}
 
 		public Vector3 TransformPoint(Vector3 p) {
 			p = m_rot * Vector3.Scale(m_scale, p) + m_pos;
@@ -201,14 +179,8 @@ namespace UnityEngine {
 			return new Vector3(Div(p.x, m_scale.x), Div(p.y, m_scale.y), Div(p.z, m_scale.z));
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void Translate(Vector3 v) { Translate(v, Space.Self); }
-		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
+		public void Translate(Vector3 v) { position += rotation * v; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { m_rot = m_rot * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { m_rot = m_rot * Quaternion.AngleAxis(angle, axis); }
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 		public void SetParent(Transform p) { SetParent(p, true); }
@@ -237,9 +209,6 @@ namespace UnityEngine {
 			}
 			return t;
 		}
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.parent = null; }
-		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 	}
 
 	public class Behaviour : Component {
@@ -248,7 +217,6 @@ namespace UnityEngine {
 			get { return m_enabled; }
 			set { if (m_enabled == value) return; m_enabled = value; if (this is MonoBehaviour) Engine.RefreshEnabled((MonoBehaviour)this); }
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && m_go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -260,10 +228,6 @@ namespace UnityEngine {
 			return Engine.StartCoroutine(this, Engine.Invoke(this, methodName, value) as IEnumerator, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_method == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object {
