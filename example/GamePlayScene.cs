@@ -185,6 +185,7 @@ public static partial class Scenes
 
 		GameObject go = Node("DistanceCounter", ui);
 		Add<DistanceCounter>(go, "m_label", Add<UILabel>(go));
+		Add<TweenColor>(go, "to", new Color(1f, 0.8f, 0f, 1f));
 		go = Node("MangoCounter", ui);
 		Add<MangoCounter>(go, "m_label", Add<UILabel>(go));
 
@@ -194,6 +195,8 @@ public static partial class Scenes
 
 		go = Node("ReplayCountDown", ui);
 		ReplayCountDown replay = Add<ReplayCountDown>(go, "m_realTime", true, "m_counter", Label("Counter", go.transform));
+		go = Node("ScreenFader", ui);
+		Add<ScreenFader>(go, "m_widget", Add<UIWidget>(go));
 
 		// The child popup starts inactive: the parent's Awake wakes it for a moment to anchor it.
 		ContinuePopup retry = Popup<ContinuePopup>("ContinuePopup", ui, "Continue", null, "GiveUp");

@@ -22,14 +22,4 @@ public class PausePopup : GamePlayPopup
                 }
         }
 	}
-
-    protected override void OnClose (Result _result)
-    {
-        base.OnClose (_result);
-
-        // Resumes at the gameplay time scale from gameData rather than at 1, so any speed setting
-        // in gameData is kept.
-        gameData.gameState = GamePlayAttribute.GameState.PLAY;
-        Time.timeScale = gameData.timeScale;
-    }
 }

@@ -28,8 +28,7 @@ public class ReplayCountDown : CountDownUI
     protected override void OnCountDownFinish()
     {
         base.OnCountDownFinish();
-        // Sets 1 rather than gameData's time scale, which PausePopup.OnClose applies just before
-        // this countdown starts.
+        // Sets 1, the normal speed that PauseButton restores when its popup closes.
         Time.timeScale = 1f;
     }
 
