@@ -47,8 +47,9 @@ public static partial class Scenes
 		go.tag = Global.PLAYER_TAG;
 		Add<BoxCollider>(go, "center", new Vector3(0f, 1f, 0f), "size", new Vector3(1f, 2f, 0.6f));
 		go.AddComponent<KeyboardInputHandler>();
-		go.AddComponent<MouseInputHandler>();
-		go.AddComponent<TouchInputHandler>();
+		// Swipe thresholds are fractions of the screen width.
+		Add<MouseInputHandler>(go, "m_swipeDistance", 0.05f, "m_maxSwipeDistance", 0.15f);
+		Add<TouchInputHandler>(go, "m_swipeDistance", 0.05f, "m_maxSwipeDistance", 0.15f);
 		Transform root = Node("CameraRoot", go.transform).transform;
 		root.localPosition = new Vector3(0f, 3f, -5f);
 		return Set(player, "m_cameraRoot", root);
@@ -91,7 +92,8 @@ public static partial class Scenes
 		KickOffBall ball = Prefab<KickOffBall>("KickOffBall", "m_kickSfx", SoundFx.KICK);
 		ball.gameObject.AddComponent<Rigidbody>();
 		ball.GetComponent<SphereCollider>().isTrigger = true;
-		return ball;
+		// The friend's picture is shown on the ball.
+		return Set(ball, "m_fbPicture", Add<Renderer>("Picture", ball.transform));
 	}
 
 	static ItemManager ItemManagerPrefab()

@@ -162,5 +162,9 @@ public class Achievement
 
     public void ReportProgress()
     {
+        // Game Center takes a percentage of the whole achievement: the three tiers' bars together.
+        float sum = 0f;
+        foreach (float p in m_progresses) { sum += p; }
+        Social.ReportProgress(gamecenterId, 100.0 * sum / (int)Tier.MAX, null);
     }
 }

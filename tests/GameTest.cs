@@ -74,6 +74,18 @@ public abstract class GameTest : IDisposable
 		_button.SendMessage("OnClick");
 	}
 
+	/// <summary>Runs the action with the engine's log on and returns what it printed.</summary>
+	protected static string Log(Action _action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		Engine.mute = false;
+		try { _action(); }
+		finally { Engine.mute = true; Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	protected static void NoEngineErrors()
 	{
 		Assert.Empty(Engine.exceptions);

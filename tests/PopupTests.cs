@@ -127,19 +127,21 @@ public class PopupTests : GameTest
 	}
 
 	[Fact]
-	public void ContinueWithoutEnoughMangoesOpensTheChildPopupWhoseCloseEndsTheRunAtALevelUp()
+	public void ContinueWithoutEnoughMangoesOpensTheChildWhoseCloseEndsTheRunAtLevelUpsUpToTheMaximum()
 	{
 		StartRun();
 		PlayerPersistantData info = PlayerPersistantData.instance;
 		info.currency = 5;
 		info.highScore = 100000;
-		info.totalScore = 1000;
+		info.level = 18;
+		info.totalScore = 10000000;
 		ContinuePopup popup = Hud<ContinuePopup>();
 		Popup notEnough = Field<Popup>(popup, "m_notEnoughMangoPopup");
 		Engine.Step(10);
 		Fall();
 		Engine.Step(10);
-		float bar = Field<UIProgressBar>(popup, "m_progressBar").value;
+		UIProgressBar bar = Field<UIProgressBar>(popup, "m_progressBar");
+		float held = bar.value;
 
 		Click(Field<UIButton>(popup, "m_confirmButton"));
 		Assert.Equal(5, info.currency);
@@ -148,7 +150,7 @@ public class PopupTests : GameTest
 		// The wait timer is paused while the child is open: past retryWaitTime nothing times out.
 		Engine.Step(330);
 		Assert.Equal(GamePlayAttribute.GameState.RETRY, gameData.gameState);
-		Assert.Equal(bar, Field<UIProgressBar>(popup, "m_progressBar").value);
+		Assert.Equal(held, bar.value);
 
 		// The child's close reaches the parent, which ends the run: no high score, but a level-up.
 		int score = PlayerScore.instance.currentScore;
@@ -156,10 +158,15 @@ public class PopupTests : GameTest
 		Assert.False(notEnough.gameObject.activeSelf);
 		Assert.False(popup.gameObject.activeSelf);
 		Assert.Equal(score, info.lastScore);
-		Assert.Equal(1000 + score, info.totalScore);
+		Assert.Equal(10000000 + score, info.totalScore);
 		Assert.Equal(GamePlayAttribute.GameState.RESULT, gameData.gameState);
-		Assert.NotNull(Object.FindObjectOfType<LevelUpPopup>());
 		Assert.Null(Object.FindObjectOfType<ResultPopup>());
+		Assert.Equal(19, info.level);
+
+		// 19 is the last level: however much xp is left, the next close ends the run.
+		Click(Field<UIButton>(Object.FindObjectOfType<LevelUpPopup>(), "m_confirmButton"));
+		Assert.Equal(19, info.level);
+		Assert.Equal(GamePlayAttribute.GameState.OVER, gameData.gameState);
 		NoEngineErrors();
 	}
 
@@ -167,47 +174,45 @@ public class PopupTests : GameTest
 	public void WaitingOutTheContinueBarEndsTheRunAtOver()
 	{
 		StartRun();
+		GamePlayAttribute data = gameData;
 		PlayerPersistantData.instance.highScore = 100000;
-		ContinuePopup popup = Hud<ContinuePopup>();
-		UIProgressBar bar = Field<UIProgressBar>(popup, "m_progressBar");
+		UIProgressBar bar = Field<UIProgressBar>(Hud<ContinuePopup>(), "m_progressBar");
 		Engine.Step(10);
 		Fall();
 		float last = 1f;
 		int frames = 0;
-		while (GamePlayAttribute.GameState.RETRY == gameData.gameState && frames < 320)
+		while (GamePlayAttribute.GameState.RETRY == data.gameState && frames < 320)
 		{
 			Engine.Step();
 			frames++;
 			Assert.True(bar.value <= last);
 			last = bar.value;
 		}
-		// retryWaitTime is 10 s: 300 frames; the popup closes on a counter of exactly 0.
+		// retryWaitTime is 10 s (300 frames); the popup closes on a counter of exactly 0.
 		Assert.InRange(frames, 300, 302);
 		Assert.Equal(0f, bar.value);
-		Assert.Equal(GamePlayAttribute.GameState.OVER, gameData.gameState);
+		Assert.Equal(GamePlayAttribute.GameState.OVER, data.gameState);
 		Assert.Equal(PlayerScore.instance.currentScore, PlayerPersistantData.instance.lastScore);
-		Engine.Step();
 		Assert.Equal(Scenes.CHARACTER_INFO, Application.loadedLevelName);
 		NoEngineErrors();
 	}
 
 	[Fact]
-	public void EndOfRunCountsTheHighScoreUpThenLevelsUpTwiceThenSavesAndLeaves()
+	public void EndOfRunCountsTheHighScoreUpThenLevelsUpWhileTheXpSufficesThenSavesAndLeaves()
 	{
 		StartRun();
 		PlayerPersistantData info = PlayerPersistantData.instance;
 		Engine.Step(10);
 		Fall();
 		PlayerScore.instance.distance = 4000f;
+		int currency = info.currency;
 		int mango = gameData.mango;
 
 		Click(Field<UIButton>(Hud<ContinuePopup>(), "m_cancelButton"));
 		Assert.Equal(GamePlayAttribute.GameState.RESULT, gameData.gameState);
-		ResultPopup result = Object.FindObjectOfType<ResultPopup>();
-		UILabel score = Field<UILabel>(result, "m_scoreLabel");
+		UILabel score = Field<UILabel>(Object.FindObjectOfType<ResultPopup>(), "m_scoreLabel");
 		Engine.Step(10);
-		int shown = int.Parse(score.text, System.Globalization.NumberStyles.Number);
-		Assert.InRange(shown, 1, 3999);
+		Assert.InRange(int.Parse(score.text, System.Globalization.NumberStyles.Number), 1, 3999);
 		Assert.Equal(0, info.highScore);
 		Engine.SetKey(KeyCode.Space, true);
 		Engine.Step();
@@ -215,7 +220,8 @@ public class PopupTests : GameTest
 		Assert.Equal(4000.ToString("N0"), score.text);
 		Assert.Equal(4000, info.highScore);
 
-		// xp 40 leaves level 0 (10) and level 1 (35), not level 2 (75): two level-up popups.
+		// xp 40 leaves level 0 (at 10) and level 1 (at 35), not level 2 (at 75). Shown 1-based.
+		string[] shown = { "2 75 + 2%", "3 100 + 4%" };
 		for (int level = 1; level <= 2; level++)
 		{
 			Click(Field<UIButton>(Object.FindObjectOfType<Popup>(), "m_confirmButton"));
@@ -223,14 +229,49 @@ public class PopupTests : GameTest
 			LevelUpPopup levelUp = Object.FindObjectOfType<LevelUpPopup>();
 			Assert.Null(Object.FindObjectOfType<ResultPopup>());
 			Assert.Equal(level, info.level);
-			System.Console.WriteLine(Field<UILabel>(levelUp, "m_playerLevel").text + " " + Field<UILabel>(levelUp, "m_rewardLabel").text + " " + Field<UILocalize>(levelUp, "m_bonusLabel").GetComponent<UILabel>().text + " cur " + info.currency);
+			string bonus = Field<UILocalize>(levelUp, "m_bonusLabel").GetComponent<UILabel>().text;
+			Assert.Equal(shown[level - 1], Field<UILabel>(levelUp, "m_playerLevel").text + " "
+				+ Field<UILabel>(levelUp, "m_rewardLabel").text + bonus.Substring(bonus.Length - 5));
 		}
-		Click(Field<UIButton>(Object.FindObjectOfType<LevelUpPopup>(), "m_confirmButton"));
+		Assert.Equal(currency + 75 + 100, info.currency);
+		string log = Log(() => Click(Field<UIButton>(Object.FindObjectOfType<LevelUpPopup>(), "m_confirmButton")));
 		Assert.Equal(GamePlayAttribute.GameState.OVER, gameData.gameState);
-		Assert.Equal(75 + 100 + mango, PlayerPrefs.GetInt("mango"));
+		// Each achievement's progress goes to Game Center.
+		Assert.Contains("Social.ReportProgress: achievement.running ", log);
+		Assert.Contains("Social.ReportProgress: achievement.fb_like ", log);
+		Assert.Equal(currency + 175 + mango, PlayerPrefs.GetInt("mango"));
 		Assert.Equal("game/play/score/4000", GoogleAnalyticsManager.instance.lastEvent);
 		Engine.Step();
 		Assert.Equal(Scenes.CHARACTER_INFO, Application.loadedLevelName);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void PopupButtonsCloseWithTheirResultAndCallBackBeforeHiding()
+	{
+		// No scene popup has all three buttons.
+		GameObject go = new GameObject("Popup");
+		go.SetActive(false);
+		Popup popup = go.AddComponent<Popup>();
+		UIButton[] buttons = new UIButton[3];
+		string[] fields = { "m_confirmButton", "m_denyButton", "m_cancelButton" };
+		for (int i = 0; i < 3; i++)
+		{
+			buttons[i] = new GameObject(fields[i]).AddComponent<UIButton>();
+			buttons[i].transform.parent = go.transform;
+			Engine.Set(popup, fields[i], buttons[i]);
+		}
+		go.SetActive(true);
+		List<string> closed = new List<string>();
+		popup.onCloseCallback = (_popup, _result) => closed.Add(_result + " " + _popup.gameObject.activeSelf);
+
+		foreach (UIButton button in buttons)
+		{
+			popup.Show();
+			Click(button);
+			Assert.False(go.activeSelf);
+		}
+		Assert.Equal(new[] { "CONFIRMED True", "DENIED True", "CANCELED True" }, closed);
 		NoEngineErrors();
 	}
 }

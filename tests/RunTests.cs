@@ -1,1 +1,373 @@
-public class RunTests : GameTest {}
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Host;
+using Xunit;
+using ZenvaVio;
+using Object = UnityEngine.Object;
+using Dir = InputHandler.InputDirection;
+using State = CharacterData.State;
+
+/// <summary>
+/// The run: start, steering, track, mangoes, obstacles and speed-up, through the GamePlay scene.
+/// </summary>
+public class RunTests : GameTest
+{
+	Player m_player;
+	GamePlayAttribute m_data;
+
+	Vector3 Pos { get { return m_player.transform.position; } }
+
+	void Run()
+	{
+		StartRun();
+		m_player = GameController.instance.player;
+		m_data = GamePlayAttribute.instance;
+	}
+
+	/// <summary>Presses a key for one frame, then runs the rest of _frames.</summary>
+	static void Press(KeyCode _key, int _frames = 1)
+	{
+		Engine.SetKey(_key, true);
+		Engine.Step();
+		Engine.SetKey(_key, false);
+		Engine.Step(_frames - 1);
+	}
+
+	static string Label<T>() where T : Object
+	{
+		return ((UILabel)Scenes.Get(Object.FindObjectOfType<T>(), "m_label")).text;
+	}
+
+	[Fact]
+	public void RunStartsPlayerThenRefereeAndScoresTheDistance()
+	{
+		Boot();
+		Load(Scenes.GAMEPLAY, 2);
+		GameController game = GameController.instance;
+		m_player = game.player;
+		m_data = GamePlayAttribute.instance;
+		Referee referee = Object.FindObjectOfType<Referee>();
+		foreach (System.Type t in new[] { typeof(CoinManager), typeof(ItemManager), typeof(LevelManager), typeof(ObstacleManager) })
+		{
+			Assert.Equal("_GamePlay", ((Component)Assert.Single(Object.FindObjectsOfType(t))).transform.parent.name);
+		}
+		Assert.Equal(GamePlayAttribute.GameState.PLAY, m_data.gameState);
+		Assert.True(m_player.enabled);
+		Assert.Equal(game.posStart, Pos);
+		Assert.False(referee.enabled);
+
+		Engine.Step();
+		Assert.True(referee.enabled);
+		Assert.Equal(game.refereeStart, referee.transform.position);
+		m_data.distanceMultiplier = 2;
+		Engine.Step(2);
+		float z = Pos.z, distance = PlayerScore.instance.distance;
+		Engine.Step(10);
+		Assert.True(Pos.z > z);
+		Assert.Equal((Pos.z - z) * 2, PlayerScore.instance.distance - distance, 3);
+		Assert.InRange(Pos.z - referee.transform.position.z, 3f, 3.2f);
+		Assert.Same(m_player.cameraRoot, GamePlayCamera.instance.cameraFollow.target);
+		Assert.Equal(m_player.cameraRoot.position, GamePlayCamera.instance.transform.position);
+		Assert.InRange(GameObject.Find("WallLeft(Clone)").transform.position.z, Pos.z - 0.2f, Pos.z);
+
+		// Standing still: the step drops to 0, then five frames of it read as stuck.
+		m_player.enabled = false;
+		StepUntil(() => m_data.stepDistance == 0, 3);
+		Engine.Step(4);
+		Assert.False(m_data.isPlayerStuck);
+		Engine.Step();
+		Assert.True(m_data.isPlayerStuck);
+		Assert.True(PlayerScore.instance.currentScore > 0);
+		Assert.Equal(PlayerScore.instance.currentScore.ToString(), Label<DistanceCounter>());
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void KeysStrafeJumpAndSlide()
+	{
+		Run();
+		Press(KeyCode.D, 11);
+		Assert.Equal(Lane.POSITIONS[3], Pos.x);
+		Press(KeyCode.W);
+		Assert.True(Pos.y > 0);
+		Assert.Equal(State.JUMP, m_player.state);
+		StepUntil(() => Pos.y == 0, 25);
+		Press(KeyCode.S);
+		Assert.Equal(State.SLIDE, m_player.state);
+		Press(KeyCode.A, 11);
+		Assert.Equal(Lane.POSITIONS[2], Pos.x);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void LanesEndAtTheOuterOnesAndAnUnusedDirectionExpires()
+	{
+		Run();
+		// The third D finds no lane and waits in the queue; once A has moved the player it is taken.
+		Press(KeyCode.D);
+		Press(KeyCode.D);
+		Press(KeyCode.D);
+		Press(KeyCode.A, 25);
+		Assert.Equal(Lane.POSITIONS[4], Pos.x);
+		// After 0.2 s it is gone.
+		Press(KeyCode.D, 7);
+		Press(KeyCode.A, 11);
+		Assert.Equal(Lane.POSITIONS[3], Pos.x);
+		for (int i = 0; i < 5; i++) { Press(KeyCode.A); }
+		Engine.Step(30);
+		Assert.Equal(Lane.POSITIONS[0], Pos.x);
+		NoEngineErrors();
+	}
+
+	/// <summary>
+	/// Drags from the screen centre by (_x, _y): the mouse through a move frame, a touch released
+	/// without one. Returns the direction the handler gave.
+	/// </summary>
+	static Dir Swipe(PointerInputHandler _handler, float _x, float _y)
+	{
+		Dir given = Dir.NONE;
+		_handler.inputRecieverCallback = d => { given = d; return true; };
+		Vector2 from = new Vector2(320f, 480f), to = from + new Vector2(_x, _y);
+		if (_handler is MouseInputHandler)
+		{
+			Engine.SetMouse(0, true, from);
+			Engine.Step();
+			Engine.SetMouse(0, true, to);
+			Engine.Step();
+			Engine.SetMouse(0, false, to);
+			Engine.Step();
+		}
+		else
+		{
+			foreach (Touch t in new[] { new Touch(0, from, TouchPhase.Began), new Touch(0, from, TouchPhase.Stationary), new Touch(0, to, TouchPhase.Ended) })
+			{
+				Engine.SetTouches(t);
+				Engine.Step();
+			}
+		}
+		return given;
+	}
+
+	[Fact]
+	public void SwipesPastTheThresholdGoByDiagonalSectors()
+	{
+		Run();
+		MouseInputHandler mouse = m_player.GetComponent<MouseInputHandler>();
+		TouchInputHandler touch = m_player.GetComponent<TouchInputHandler>();
+		// 0.05 of the 640-wide screen is 32.
+		Assert.Equal(Dir.NONE, Swipe(mouse, 30f, 0f));
+		Assert.Equal(Dir.RIGHT, Swipe(mouse, 100f, 90f));
+		Assert.Equal(Dir.UP, Swipe(mouse, 90f, 100f));
+		Assert.Equal(Dir.LEFT, Swipe(mouse, -100f, 90f));
+		Assert.Equal(Dir.DOWN, Swipe(mouse, -90f, -100f));
+		Assert.Equal(Dir.NONE, Swipe(touch, 0f, -30f));
+		Assert.Equal(Dir.DOWN, Swipe(touch, 10f, -40f));
+		Assert.Equal(Dir.LEFT, Swipe(touch, -100f, -90f));
+		NoEngineErrors();
+	}
+
+	/// <summary>Presses W, again at each of _again frames later; returns the peak height.</summary>
+	float Jump(params int[] _again)
+	{
+		float peak = 0f;
+		for (int f = 0; f == 0 || Pos.y > 0f; f++)
+		{
+			Engine.SetKey(KeyCode.W, 0 == f || System.Array.IndexOf(_again, f) >= 0);
+			Engine.Step();
+			peak = Mathf.Max(peak, Pos.y);
+		}
+		Engine.SetKey(KeyCode.W, false);
+		return peak;
+	}
+
+	[Fact]
+	public void ASecondJumpOnlyWithDoubleJumpAndDownLandsFast()
+	{
+		Run();
+		float single = Jump();
+		Assert.Equal(single, Jump(5), 3);
+		m_data.canDoubleJump = true;
+		float twice = Jump(5);
+		Assert.True(twice > single + 0.3f);
+		Assert.Equal(twice, Jump(5, 10), 3);
+
+		Press(KeyCode.W, 4);
+		Assert.True(Pos.y > 0.5f);
+		Press(KeyCode.S);
+		Assert.Equal(0f, Pos.y);
+		Assert.Equal(State.RUN, m_player.state);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void TrackFillsAheadAndReusesWhatTheCameraPassed()
+	{
+		Run();
+		System.Delegate[] offered = CoinManager.instance.coinPlaceCallback.GetInvocationList();
+		Assert.Equal(new object[] { ItemManager.instance, KickOffBonusManager.instance }, offered.Select(d => d.Target));
+		Obstacle block = GameObject.Find("_Obstacle").GetComponentsInChildren<Obstacle>().First(o => Obstacle.ObjectSize.LARGE == o.size);
+		float blockZ = block.transform.position.z;
+
+		// The outer lane is clear of the layouts' blocks and coins.
+		Press(KeyCode.A);
+		Press(KeyCode.A);
+		m_data.speed = 30f;
+		StepUntil(() => block.isHidden, 60);
+		StepUntil(() => !block.isHidden, 100);
+		Assert.True(block.transform.position.z > blockZ + 100f);
+		float camera = GamePlayCamera.instance.transform.position.z;
+		LevelObject[] shown = Object.FindObjectsOfType<LevelObject>().Where(o => !o.isHidden && o.transform.position.y > -100f).ToArray();
+		Assert.All(shown, o => Assert.True(o.transform.position.z > camera - 2f, o.name + " passed and not stashed"));
+		Assert.Contains(shown, o => o is Coin && o.transform.position.z > Pos.z + 60f);
+		Assert.Contains(shown, o => o is Obstacle && o.transform.position.z > Pos.z + 120f);
+		Assert.Equal(GamePlayAttribute.GameState.PLAY, m_data.gameState);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void CoinsPayMangoesWithAComboOfSounds()
+	{
+		Run();
+		int sent = 0;
+		System.Action count = () => sent++;
+		Messenger.Register("mango_collected", count);
+		List<Coin> touched = new List<Coin>();
+		CoinManager.instance.onPlayerCollectCoin += touched.Add;
+		SoundManager sound = SoundManager.instance;
+		StepUntil(() => m_data.mango > 0, 10);
+
+		// Out of the coins' lane for longer than the combo time: the sounds start over.
+		Press(KeyCode.D, 25);
+		foreach (string sfx in sound.playingSfx.ToArray()) { sound.StopSfx(sfx); }
+		m_data.mangoMultiplier = 2;
+		int mango = m_data.mango;
+		sent = 0;
+		Press(KeyCode.A);
+		StepUntil(() => m_data.mango == mango + 6, 40);
+		Messenger.Unregister("mango_collected", count);
+		Assert.Equal(3, sent);
+		Assert.Equal(new[] { "PC_MANGO_1", "PC_MANGO_2", "PC_MANGO_3" }, sound.playingSfx);
+		Assert.Equal(m_data.mango.ToString(), Label<MangoCounter>());
+		Queue<Coin> pool = (Queue<Coin>)Scenes.Get(CoinManager.instance, "m_coinPool");
+		Assert.Equal(pool.Count, pool.Distinct().Count());
+		Assert.All(touched, c => Assert.True(c.isHidden && pool.Contains(c)));
+
+		int currency = PlayerPersistantData.instance.currency;
+		mango = m_data.mango;
+		m_data.gameState = GamePlayAttribute.GameState.OVER;
+		Engine.Step();
+		Assert.Equal(currency + mango, PlayerPersistantData.instance.currency);
+		Assert.Equal(Scenes.CHARACTER_INFO, Application.loadedLevelName);
+		NoEngineErrors();
+	}
+
+	void PutAhead(Obstacle _obstacle)
+	{
+		_obstacle.transform.position = new Vector3(Pos.x, 0f, Pos.z + 1.5f);
+		StepUntil(() => Obstacle.CollisionResult.NONE != _obstacle.collisionResult, 15);
+	}
+
+	[Fact]
+	public void ObstaclesCostALifeOrAreSmashedForFifteen()
+	{
+		Run();
+		SoundManager sound = SoundManager.instance;
+		Obstacle[] obstacles = GameObject.Find("_Obstacle").GetComponentsInChildren<Obstacle>();
+		Obstacle[] blocks = obstacles.Where(o => Obstacle.ObjectSize.LARGE == o.size).ToArray();
+		Obstacle[] hurdles = obstacles.Where(o => Obstacle.ObjectSize.LARGE != o.size).ToArray();
+		m_data.life = 2;
+		PutAhead(blocks[0]);
+		Assert.Equal(Obstacle.CollisionResult.PLAYER_HIT, blocks[0].collisionResult);
+		Assert.Equal(1, m_data.life);
+		Assert.Equal(State.KNOCKBACK, m_player.state);
+		float z = Pos.z;
+		Engine.Step();
+		Assert.True(Pos.z < z);
+		Assert.Contains("PC_HIT", sound.playingSfx);
+		Assert.DoesNotContain(sound.playingSfx, s => s.StartsWith("ENV_SMASH"));
+		StepUntil(() => State.RUN == m_player.state, 30);
+
+		m_player.isInvincible = true;
+		PutAhead(hurdles[0]);
+		Assert.Equal(Obstacle.CollisionResult.OBJECT_DESTROYED, hurdles[0].collisionResult);
+		Assert.True(hurdles[0].isHidden);
+		Engine.Step();
+		Assert.Equal(15, PlayerScore.instance.extra);
+		Assert.Equal("+15", ((UILabel)Scenes.Get(Object.FindObjectOfType<ScoreBonusUI>(), "m_bonusText")).text);
+		Assert.Contains("ENV_SMASH_OBJ_SMALL", sound.playingSfx);
+		PutAhead(blocks[1]);
+		Assert.Contains("ENV_SMASH_OBJ_BIG", sound.playingSfx);
+
+		m_player.isInvincible = false;
+		PutAhead(hurdles[1]);
+		Assert.Equal(0, m_data.life);
+		Engine.Step();
+		Assert.Equal(GamePlayAttribute.GameState.RETRY, m_data.gameState);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void SpeedUpFollowsTheDistanceDuringPlayUpToTheCap()
+	{
+		Run();
+		PlayerScore score = PlayerScore.instance;
+		score.distance = 3000f;
+		Engine.Step();
+		Assert.Equal(1f + score.distance * 0.01f / 300f, m_data.timeScale, 4);
+		score.distance = 30000f;
+		Engine.Step();
+		Assert.Equal(1.25f, m_data.timeScale);
+		float z = Pos.z;
+		Engine.Step();
+		Assert.Equal(m_data.speed * 1.25f / 30f, Pos.z - z, 3);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void ObstaclePoolsReuseStashedOnesAndPurgeHiddenOnesPastTheMaximum()
+	{
+		Run();
+		ObstacleManager manager = ObstacleManager.instance;
+		Transform root = GameObject.Find("_Obstacle").transform;
+		ObjectConfiguration[] configs = (ObjectConfiguration[])Scenes.Get(LevelManager.instance, "m_configurations");
+		Obstacle[] all = root.GetComponentsInChildren<Obstacle>(true);
+		Obstacle[] blocks = all.Where(o => Obstacle.ObjectSize.LARGE == o.size).ToArray();
+		Obstacle[] hurdles = all.Where(o => Obstacle.ObjectSize.LARGE != o.size).ToArray();
+		LevelManager.instance.enabled = false;
+		Transform stretch = new GameObject("Stretch").transform;
+		stretch.position = new Vector3(0f, 0f, 300f);
+		manager.Clear();
+		Engine.Set(manager, "m_maxInstance", all.Length);
+
+		// SideBlocks twice: the two stashed blocks, then two new ones that purge two hidden hurdles.
+		manager.AddObjectConfiguration(configs[1], stretch, null);
+		manager.AddObjectConfiguration(configs[1], stretch, null);
+		Engine.Step();
+		Assert.All(blocks, b => Assert.True(b.gameObject.activeSelf && b.transform.position.z > 300f));
+		Assert.Equal(all.Length, root.GetComponentsInChildren<Obstacle>(true).Length);
+		Assert.Equal(2, hurdles.Count(h => null == h));
+
+		// A purged hurdle is out of its pool: the one left is reused.
+		manager.AddObjectConfiguration(configs[2], stretch, null);
+		Obstacle hurdle = hurdles.Single(h => null != h);
+		Assert.True(hurdle.gameObject.activeSelf && !hurdle.isHidden);
+		Assert.Equal(all.Length, root.GetComponentsInChildren<Obstacle>(true).Length);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void CoinsFurtherThan80AheadWaitInTheQueue()
+	{
+		Run();
+		Coin[] coins = GameObject.Find("_Coin").GetComponentsInChildren<Coin>(true);
+		System.Func<float> farthest = () => coins.Where(c => !c.isHidden && c.transform.position.y > 0f).Max(c => c.transform.position.z);
+		float far = farthest();
+		Assert.InRange(far, Pos.z + 70f, Pos.z + 80f);
+		Assert.Contains(coins, c => c.transform.position.y < -100f);
+		m_data.speed = 30f;
+		StepUntil(() => farthest() > far, 40);
+		Assert.InRange(farthest(), far, Pos.z + 80f);
+		NoEngineErrors();
+	}
+}

@@ -137,13 +137,7 @@ public class ServiceTests : GameTest
 		Assert.True(ChartboostManager.instance.interstitialPending);
 		Assert.Equal(Scenes.START_SCREEN, Application.loadedLevelName);
 
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		Engine.mute = false;
-		try { new GameObject("Rate").AddComponent<RateButton>().OnPressed(); }
-		finally { Engine.mute = true; Console.SetOut(console); }
-		Assert.Contains("Application.OpenURL: market://details?id=", log.ToString());
+		Assert.Contains("Application.OpenURL: market://details?id=", Log(() => new GameObject("Rate").AddComponent<RateButton>().OnPressed()));
 		NoEngineErrors();
 	}
 

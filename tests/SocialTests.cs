@@ -64,9 +64,7 @@ public class SocialTests : GameTest, IDisposable
 	/// <summary>Steps frames, a millisecond apart, until Parse's answer has come through Loom.</summary>
 	static void Deliver(Func<bool> _done)
 	{
-		int f = Time.frameCount; var sw = System.Diagnostics.Stopwatch.StartNew();
-		StepUntil(() => { System.Threading.Thread.Sleep(1); return _done(); }, 300);
-		Console.WriteLine("Deliver frames " + (Time.frameCount - f) + " ms " + sw.ElapsedMilliseconds);
+		StepUntil(() => { System.Threading.Thread.Sleep(1); return _done(); }, 1000);
 	}
 
 	static List<string> Fetch()
@@ -178,13 +176,7 @@ public class SocialTests : GameTest, IDisposable
 	{
 		Click(_button);
 		_sheet = GameObject.Find("SharePopup(Clone)").GetComponent<ShareSNS>();
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		Engine.mute = false;
-		try { Engine.Step(); }
-		finally { Engine.mute = true; Console.SetOut(console); }
-		return log.ToString().Split('\n').First(l => l.StartsWith("[Share] ")).Substring(8);
+		return Log(() => Engine.Step()).Split('\n').First(l => l.StartsWith("[Share] ")).Substring(8);
 	}
 
 	/// <summary>The share sheet's answer, as the host sends it; returns the mangoes it earned.</summary>
@@ -445,19 +437,19 @@ public class SocialTests : GameTest, IDisposable
 
 		KickOffBall ball = Field<KickOffBall>(bonus, "m_ball");
 		Transform player = GameController.instance.player.transform;
-		Console.WriteLine("before ball " + Time.frameCount);
-		StepUntil(() => ball.gameObject.activeSelf, 150);
-		Console.WriteLine("ball " + Time.frameCount + " z " + player.position.z);
+		// A slower device: fewer frames to the ball's coin spot and through its 2 s.
+		Engine.frameTime = 0.1f;
+		StepUntil(() => ball.gameObject.activeSelf, 60);
 		Assert.True(ball.transform.position.z > player.position.z);
+		Assert.Equal("a", Path.GetFileName(Field<Renderer>(ball, "m_fbPicture").sharedMaterial.mainTexture.name));
 		// Stands in for running up to the ball's coin spot.
 		ball.transform.position = player.position;
 		Engine.Step();
 		Assert.Equal(20, PlayerScore.instance.kickOffBonus);
-		Engine.Step(55);
+		Engine.Step(18);
 		Assert.True(ball.gameObject.activeSelf);
-		StepUntil(() => !ball.gameObject.activeSelf, 10);
+		StepUntil(() => !ball.gameObject.activeSelf, 4);
 
-		Console.WriteLine("end " + Time.frameCount + " z " + player.position.z);
 		GamePlayAttribute.instance.life = 0;
 		Engine.Step(2);
 		Assert.Equal(GamePlayAttribute.GameState.RETRY, GamePlayAttribute.instance.gameState);

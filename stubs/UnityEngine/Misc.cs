@@ -165,6 +165,10 @@ namespace UnityEngine {
 		internal static SocialPlatforms.LocalUser s_user = new SocialPlatforms.LocalUser();
 		public static SocialPlatforms.ILocalUser localUser { get { return s_user; } }
 		public static void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI"); }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) {
+			Debug.Log("Social.ReportProgress: " + achievementID + " " + progress);
+			if (callback != null) callback(s_user.authenticated);
+		}
 	}
 }
 
