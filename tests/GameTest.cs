@@ -69,6 +69,12 @@ public abstract class GameTest : IDisposable
 		Assert.True(_done(), "condition not reached within " + _maxFrames + " frames");
 	}
 
+	/// <summary>An inspector field of a component, as the scene set it.</summary>
+	protected static T Field<T>(object _target, string _field)
+	{
+		return (T)Scenes.Get(_target, _field);
+	}
+
 	protected static void Click(UIButton _button)
 	{
 		_button.SendMessage("OnClick");

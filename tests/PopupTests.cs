@@ -5,8 +5,6 @@ using Xunit;
 
 public class PopupTests : GameTest
 {
-	static T Field<T>(object _target, string _field) { return (T)Scenes.Get(_target, _field); }
-
 	static GamePlayAttribute gameData { get { return GamePlayAttribute.instance; } }
 
 	/// <summary>The HUD's popups, inactive ones too.</summary>

@@ -97,11 +97,6 @@ public class SocialTests : GameTest, IDisposable
 		return button;
 	}
 
-	static T Field<T>(object _target, string _field)
-	{
-		return (T)Scenes.Get(_target, _field);
-	}
-
 	static string TexName(UITexture _texture)
 	{
 		return null == _texture.mainTexture ? "-" : Path.GetFileName(_texture.mainTexture.name);
