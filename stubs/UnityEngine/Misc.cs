@@ -13,7 +13,6 @@ namespace UnityEngine {
 		public static float unscaledDeltaTime { get { return Engine.frameTime; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.s_realtime; } }
 		public static float timeScale { get { return Engine.s_timeScale; } set { Engine.s_timeScale = value; } }
-		public static int frameCount { get { return Engine.s_frame; } }
 	}
 
 	public static class Screen {
@@ -104,11 +103,9 @@ namespace UnityEngine {
 
 	public struct Touch {
 		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public float deltaTime;
-		public int tapCount;
+		public Vector2 position;
 		public TouchPhase phase;
-		public Touch(int fingerId, Vector2 position, TouchPhase phase) : this() { this.fingerId = fingerId; this.position = position; this.phase = phase; tapCount = 1; }
+		public Touch(int fingerId, Vector2 position, TouchPhase phase) { this.fingerId = fingerId; this.position = position; this.phase = phase; }
 	}
 
 	public static class Input {

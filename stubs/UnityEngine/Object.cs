@@ -157,7 +157,6 @@ namespace UnityEngine {
 		internal Quaternion m_rot = Quaternion.identity;
 
 		public Vector3 localPosition { get { return m_pos; } set { m_pos = value; } }
-		public Quaternion localRotation { get { return m_rot; } set { m_rot = value; } }
 		public Vector3 localScale { get { return m_scale; } set { m_scale = value; } }
 		public Vector3 position {
 			get { return m_parent == null ? m_pos : m_parent.TransformPoint(m_pos); }
