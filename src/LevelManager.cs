@@ -42,7 +42,7 @@ public class LevelManager : SingletonBehaviour<LevelManager> {
 	private void Update() {
 		float buildEnd = GameController.instance.player.cachedTransform.position.z + m_buildDistance;
 		while (m_nextZ < buildEnd) {
-			AddStretch(m_configurations[Random.Range(0, m_configurations.Length)]);
+			AddStretch(m_configurations.GetRandomItem() as ObjectConfiguration);
 		}
 
 		GamePlayCamera gamePlayCamera = GamePlayCamera.instance;
@@ -61,7 +61,7 @@ public class LevelManager : SingletonBehaviour<LevelManager> {
 		// Coins first: the obstacle manager takes the moving objects, and their coins, out of the stretch.
 		CoinManager.instance.AddCoinConfiguration(config, m_nextZ, length, movingObjects);
 		if (m_flyingCoinConfigurations.Length > 0) {
-			CoinManager.instance.AddFlyingCoinConfiguration(m_flyingCoinConfigurations[Random.Range(0, m_flyingCoinConfigurations.Length)], m_nextZ, length);
+			CoinManager.instance.AddFlyingCoinConfiguration(m_flyingCoinConfigurations.GetRandomItem() as ObjectConfiguration, m_nextZ, length);
 		}
 		ObstacleManager.instance.AddObjectConfiguration(config, config.cachedTransform, movingObjects);
 

@@ -45,7 +45,6 @@ public class LevelObject : CustomBehaviour {
 		}
 
 		CollisionInfo info;
-		info.collider = _other;
 		info.offset = _other.bounds.center - collider.bounds.center;
 		OnCollideWithCharacter(character, info);
 

@@ -11,7 +11,7 @@ public class Option : SingletonBehaviour<Option>
 
 	[SerializeField] private Language m_language = Language.ENGLISH;
 
-	public Language language { get { return m_language; } set { m_language = value; } }
+	public Language language { get { return m_language; } }
 
 	void Awake()
 	{

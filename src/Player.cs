@@ -129,7 +129,7 @@ public class Player : GameCharacter, IKickable {
 		switch (_direction) {
 		case InputHandler.InputDirection.LEFT:
 		case InputHandler.InputDirection.RIGHT:
-			int lane = m_lane + (InputHandler.InputDirection.LEFT == _direction ? -1 : 1);
+			int lane = (int)Lane.GetTargetLane((Lane.Index)m_lane, InputHandler.InputDirection.LEFT == _direction ? -1 : 1);
 			if (lane < 0 || lane >= Lane.COUNT) {
 				return false;
 			}

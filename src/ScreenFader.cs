@@ -18,8 +18,6 @@ public class ScreenFader : SingletonBehaviour<ScreenFader>
 	private float m_startTime;
 	private bool m_fading;
 
-	public Color color { get; private set; }
-
 	public void Fade(Color _from, Color _to, float _time)
 	{
 		m_from = _from;
@@ -44,7 +42,6 @@ public class ScreenFader : SingletonBehaviour<ScreenFader>
 
 	private void SetColor(Color _color)
 	{
-		color = _color;
 		if (null != m_widget) { m_widget.color = _color; }
 	}
 }
