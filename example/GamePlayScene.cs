@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Host;
 
 public static partial class Scenes
 {
@@ -9,7 +8,7 @@ public static partial class Scenes
 	/// start in the order they are made: the managers exist when the HUD wakes, and the HUD has
 	/// started (hiding its popups) before GameController.Start sets PLAY.
 	/// </summary>
-	public static void BuildGamePlay()
+	static void BuildGamePlay()
 	{
 		GameObject data = new GameObject("GamePlayAttribute");
 		data.AddComponent<GamePlayAttribute>();
@@ -64,10 +63,9 @@ public static partial class Scenes
 
 	static GameObject Wall(int _side)
 	{
-		GameObject go = Engine.Prefab(_side < 0 ? "WallLeft" : "WallRight");
+		GameObject go = Prefab<BoxCollider>(_side < 0 ? "WallLeft" : "WallRight", "size", new Vector3(1f, 4f, 4f)).gameObject;
 		go.layer = Global.wallLayer;
 		go.transform.position = new Vector3(_side * (Lane.POSITIONS[Lane.COUNT - 1] + Lane.WIDTH), 0f, 0f);
-		Add<BoxCollider>(go, "size", new Vector3(1f, 4f, 4f));
 		return go;
 	}
 

@@ -22,8 +22,6 @@ public static class Program
 		Engine.mute = Array.IndexOf(_args, "--log") < 0;
 		bool piped = Console.IsInputRedirected;
 
-		// A console is a desktop: the keyboard steers.
-		Engine.platform = RuntimePlatform.LinuxPlayer;
 		Engine.prefsPath = Path.Combine(Directory.GetCurrentDirectory(), "playerprefs.txt");
 		Scenes.Register();
 		Application.LoadLevel(Scenes.BOOT);
@@ -54,7 +52,7 @@ public static class Program
 			// that is booting or has just loaded takes no click yet.
 			if (enter && !loaded && Scenes.BOOT != scene) { enter = false; Press(ConfirmButton()); }
 			for (; errors < Engine.exceptions.Count; errors++) { Console.WriteLine("! " + Engine.exceptions[errors].Message); }
-			if (loaded || 0 == frame % 30) { Console.WriteLine(Status(frame)); }
+			if (0 == frame % 30) { Console.WriteLine(Status(frame)); }
 			if (!piped)
 			{
 				int wait = (int)(frame * Engine.frameTime * 1000f - clock.ElapsedMilliseconds);
@@ -96,18 +94,16 @@ public static class Program
 		return KeyCode.None;
 	}
 
-	static bool Press(Component _button)
+	static void Press(Component _button)
 	{
-		if (null == _button) { return false; }
-		_button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		return true;
+		if (null != _button) { _button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
 	}
 
 	/// <summary>
 	/// The confirm button (or the only button) of the open popup whose child popup is closed,
 	/// else the scene's Play button.
 	/// </summary>
-	public static UIButton ConfirmButton()
+	static UIButton ConfirmButton()
 	{
 		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
 		{
@@ -122,7 +118,7 @@ public static class Program
 		return null == play ? null : play.GetComponent<UIButton>();
 	}
 
-	public static string Status(int _frame)
+	static string Status(int _frame)
 	{
 		GamePlayAttribute data = GamePlayAttribute.instance;
 		PlayerScore score = PlayerScore.instance;

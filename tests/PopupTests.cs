@@ -257,7 +257,7 @@ public class PopupTests : GameTest
 		{
 			buttons[i] = new GameObject(fields[i]).AddComponent<UIButton>();
 			buttons[i].transform.parent = go.transform;
-			Engine.Set(popup, fields[i], buttons[i]);
+			Scenes.Set(popup, fields[i], buttons[i]);
 		}
 		go.SetActive(true);
 		List<string> closed = new List<string>();

@@ -338,7 +338,7 @@ public class RunTests : GameTest
 		Transform stretch = new GameObject("Stretch").transform;
 		stretch.position = new Vector3(0f, 0f, 300f);
 		manager.Clear();
-		Engine.Set(manager, "m_maxInstance", all.Length);
+		Scenes.Set(manager, "m_maxInstance", all.Length);
 
 		// SideBlocks twice: the two stashed blocks, then two new ones that purge two hidden hurdles.
 		manager.AddObjectConfiguration(configs[1], stretch, null);

@@ -114,11 +114,11 @@ public class ServiceTests : GameTest
 			{
 				UIButton b = new GameObject(field).AddComponent<UIButton>();
 				b.transform.parent = ask.transform;
-				Engine.Set(ask, field, b);
+				Scenes.Set(ask, field, b);
 			}
 			ask.gameObject.SetActive(false);
 			home = new GameObject("Home").AddComponent<HomeButton>();
-			Engine.Set(home, "m_confirmationPopup", ask);
+			Scenes.Set(home, "m_confirmationPopup", ask);
 		});
 		home.OnPressed();
 		Assert.True(ask.gameObject.activeSelf);

@@ -157,7 +157,7 @@ namespace Facebook
 
 		public static class AppEvents
 		{
-			public static void LogEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+			public static void LogEvent(string logEvent)
 			{
 				Debug.Log("FB.AppEvents.LogEvent " + logEvent);
 			}

@@ -1,5 +1,4 @@
 // Stands in for the Facebook SDK's MiniJSON: parses with System.Text.Json into MiniJSON's plain types.
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 

@@ -18,8 +18,6 @@ public class EventDelegate
 
 	[NonSerialized] private Callback m_callback;
 
-	public EventDelegate() { }
-
 	public EventDelegate(Callback _call)
 	{
 		m_callback = _call;
@@ -61,24 +59,12 @@ public class EventDelegate
 		return null != methodName ? methodName.GetHashCode() : 0;
 	}
 
-	public static EventDelegate Add(List<EventDelegate> _list, Callback _callback)
-	{
-		EventDelegate del = new EventDelegate(_callback);
-		Add(_list, del);
-		return del;
-	}
-
 	/// <summary>
 	/// Adds no duplicates.
 	/// </summary>
 	public static void Add(List<EventDelegate> _list, EventDelegate _del)
 	{
 		if (!_list.Contains(_del)) { _list.Add(_del); }
-	}
-
-	public static bool Remove(List<EventDelegate> _list, Callback _callback)
-	{
-		return _list.Remove(new EventDelegate(_callback));
 	}
 
 	/// <summary>

@@ -35,8 +35,8 @@ public static class NGUITools
 }
 
 /// <summary>
-/// The UI's event camera: tells of screen size changes. Nothing is ray cast here; lastHit is
-/// where the host says the last touch landed.
+/// The UI's event camera. Nothing is ray cast here: lastHit is where the host says the last touch
+/// landed, and the screen's size never changes, so onScreenResize is never raised.
 /// </summary>
 public class UICamera : MonoBehaviour
 {
@@ -44,23 +44,6 @@ public class UICamera : MonoBehaviour
 
 	public static Hit lastHit;
 	public static Action onScreenResize;
-
-	private int m_width;
-	private int m_height;
-
-	protected virtual void Start()
-	{
-		m_width = Screen.width;
-		m_height = Screen.height;
-	}
-
-	protected virtual void Update()
-	{
-		if (m_width == Screen.width && m_height == Screen.height) { return; }
-		m_width = Screen.width;
-		m_height = Screen.height;
-		if (null != onScreenResize) { onScreenResize(); }
-	}
 }
 
 /// <summary>

@@ -13,12 +13,11 @@ public class UIButton : MonoBehaviour
 	private bool m_colorTaken = false;
 
 	/// <summary>
-	/// The colour the button's own widget had, unless set.
+	/// The colour the button's own widget had.
 	/// </summary>
 	public Color defaultColor
 	{
 		get { TakeColor(); return m_defaultColor; }
-		set { m_colorTaken = true; m_defaultColor = value; }
 	}
 
 	/// <summary>

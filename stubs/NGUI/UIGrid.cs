@@ -104,8 +104,7 @@ public class SpringPosition : MonoBehaviour
 	/// </summary>
 	public static SpringPosition Begin(GameObject _go, Vector3 _pos, float _strength)
 	{
-		SpringPosition sp = _go.GetComponent<SpringPosition>();
-		if (null == sp) { sp = _go.AddComponent<SpringPosition>(); }
+		SpringPosition sp = NGUITools.AddMissingComponent<SpringPosition>(_go);
 		sp.target = _pos;
 		sp.strength = _strength;
 		sp.enabled = true;

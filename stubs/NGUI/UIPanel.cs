@@ -107,12 +107,9 @@ public class UIScrollView : MonoBehaviour
 	}
 }
 
+/// <summary>
+/// Drags its scroll view in NGUI; nothing is dragged here.
+/// </summary>
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
-
-	protected virtual void Start()
-	{
-		if (null == scrollView) { scrollView = NGUITools.FindInParents<UIScrollView>(transform); }
-	}
 }

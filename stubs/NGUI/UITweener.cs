@@ -5,13 +5,12 @@ using UnityEngine;
 
 namespace AnimationOrTween
 {
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+	public enum Direction { Reverse = -1, Forward = 1 }
 }
 
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	private float m_factor = 0f;
@@ -40,12 +39,12 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Advances in real time unless ignoreTimeScale is off. At the end the tween disables itself and
+	/// Advances in real time. At the end the tween disables itself and
 	/// runs onFinished: delegates added while they run wait for the next end, one-shots are dropped.
 	/// </summary>
 	protected virtual void Update()
 	{
-		m_factor += amountPerDelta * (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);
+		m_factor += amountPerDelta * Time.unscaledDeltaTime;
 
 		if (duration == 0f || (m_amountPerDelta > 0f ? m_factor >= 1f : m_factor <= 0f))
 		{
@@ -97,8 +96,7 @@ public abstract class UITweener : MonoBehaviour
 	/// </summary>
 	public static T Begin<T>(GameObject _go, float _duration) where T : UITweener
 	{
-		T comp = _go.GetComponent<T>();
-		if (null == comp) { comp = _go.AddComponent<T>(); }
+		T comp = NGUITools.AddMissingComponent<T>(_go);
 		comp.duration = _duration;
 		comp.m_factor = 0f;
 		comp.m_amountPerDelta = Mathf.Abs(comp.amountPerDelta);
@@ -117,7 +115,6 @@ public class TweenColor : UITweener
 	/// </summary>
 	public Color value
 	{
-		get { UIWidget w = GetComponent<UIWidget>(); return null != w ? w.color : Color.white; }
 		set { UIWidget w = GetComponent<UIWidget>(); if (null != w) { w.color = value; } }
 	}
 

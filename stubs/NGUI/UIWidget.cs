@@ -14,7 +14,7 @@ public class UIWidget : UIRect
 	/// <summary>
 	/// The pivot's place in the rectangle, 0 to 1 from the bottom left.
 	/// </summary>
-	public Vector2 pivotOffset { get { return new Vector2((int)pivot % 3 * 0.5f, 1f - (int)pivot / 3 * 0.5f); } }
+	private Vector2 pivotOffset { get { return new Vector2((int)pivot % 3 * 0.5f, 1f - (int)pivot / 3 * 0.5f); } }
 
 	public override Vector4 localRect
 	{

@@ -24,40 +24,29 @@ namespace UnityEngine {
 		public override Bounds bounds { get { return World(center, size); } }
 	}
 	public class SphereCollider : Collider {
-		public Vector3 center;
 		public float radius = 0.5f;
 		public override Bounds bounds {
 			get {
 				Vector3 s = transform.lossyScale;
 				float d = radius * 2 * Mathf.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(center), new Vector3(d, d, d));
+				return new Bounds(transform.position, new Vector3(d, d, d));
 			}
 		}
 	}
 
-	[Flags]
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { FreezeAll = 126 }
 	public class Rigidbody : Component {
 		public bool useGravity = true, isKinematic;
 		public RigidbodyConstraints constraints;
-		public Vector3 velocity;
 	}
 
-	public class Texture : Object {
-		public int width, height;
-	}
-	public class Texture2D : Texture {
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
-	public class Font : Object {
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
+	public class Font : Object { }
 	public class Material : Object {
 		public Texture mainTexture;
-		public Color color = Color.white;
 		public Material(string name) { this.name = name; }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
+		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
 	}
 
 	public class Renderer : Component {
@@ -78,8 +67,8 @@ namespace UnityEngine {
 		public Bounds bounds;
 	}
 	public class MeshFilter : Component {
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
+		[SerializeField] Mesh m_mesh;
+		public Mesh mesh { get { return m_mesh ?? (m_mesh = new Mesh()); } }
 	}
 
 	public class Projector : Behaviour {
@@ -92,7 +81,7 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour { }
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Loop = 2 }
 
 	public class AnimationClip : Object {
 		public float length = 1;
@@ -101,27 +90,25 @@ namespace UnityEngine {
 	}
 
 	public sealed class AnimationState {
-		public string name;
+		internal string name;
+		internal float time;
+		internal bool enabled;
 		public AnimationClip clip;
-		public float time, speed = 1;
-		public bool enabled;
-		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return clip.length > 0 ? time / clip.length : 1; } set { time = value * clip.length; } }
+		public float normalizedTime { get { return clip.length > 0 ? time / clip.length : 1; } }
 	}
 
 	// Plays clips for their length in scaled time; a looping clip's time keeps growing, as in Unity.
 	public class Animation : Behaviour {
-		[SerializeField] AnimationClip m_clip;
+		// The default clip, which Play() plays; set in the inspector (by the host).
+		[SerializeField] AnimationClip m_clip = null;
 		[SerializeField] List<AnimationClip> m_clips = new List<AnimationClip>();
 		[SerializeField] List<string> m_names = new List<string>();
 		List<AnimationState> m_states;
 
-		public AnimationClip clip { get { return m_clip; } set { m_clip = value; if (value != null && GetClip(value.name) == null) AddClip(value, value.name); } }
 		public void AddClip(AnimationClip clip, string newName) {
 			m_clips.Add(clip); m_names.Add(newName);
 			if (m_states != null) m_states.Add(new AnimationState { name = newName, clip = clip });
 		}
-		public AnimationClip GetClip(string name) { int i = m_names.IndexOf(name); return i < 0 ? null : m_clips[i]; }
 		List<AnimationState> States() {
 			if (m_states == null) {
 				m_states = new List<AnimationState>();
@@ -140,16 +127,13 @@ namespace UnityEngine {
 			st.enabled = true;
 			return true;
 		}
-		public void Stop() { foreach (AnimationState s in States()) { s.enabled = false; s.time = 0; } }
 		public void Rewind() { foreach (AnimationState s in States()) s.time = 0; }
 
 		internal void Advance(float dt) {
 			foreach (AnimationState s in States()) {
 				if (!s.enabled) continue;
-				s.time += dt * s.speed;
-				WrapMode w = s.clip.wrapMode;
-				if (w == WrapMode.ClampForever) s.time = Math.Min(s.time, s.length);
-				else if (w != WrapMode.Loop && w != WrapMode.PingPong && s.time >= s.length) { s.enabled = false; s.time = 0; }
+				s.time += dt;
+				if (s.clip.wrapMode != WrapMode.Loop && s.time >= s.clip.length) { s.enabled = false; s.time = 0; }
 			}
 		}
 	}

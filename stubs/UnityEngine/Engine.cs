@@ -10,8 +10,6 @@ namespace UnityEngine.Host {
 		public static float frameTime = 1f / 30f;
 		public static bool mute;
 		public static bool gameCenterAnswer;
-		public static int screenWidth = 640, screenHeight = 960;
-		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static readonly List<Exception> exceptions = new List<Exception>();
 
 		public static void AddScene(string name, int buildIndex, Action build) { s_scenes.RemoveAll(s => s.name == name); s_scenes.Add(new Scene { name = name, index = buildIndex, build = build }); }
@@ -29,15 +27,6 @@ namespace UnityEngine.Host {
 			s_defer++;
 			try { build(); } finally { s_defer--; }
 			if (s_defer == 0) { GameObject[] d = s_deferred.ToArray(); s_deferred.Clear(); foreach (GameObject go in d) Refresh(go); }
-		}
-
-		// Sets a field by name at any access level, as Unity's inspector does.
-		public static void Set(object target, string field, object value) {
-			for (Type t = target.GetType(); t != null; t = t.BaseType) {
-				FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
 		public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }
@@ -83,7 +72,7 @@ namespace UnityEngine.Host {
 		internal static List<GameObject> s_objects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> s_coroutines = new List<Coroutine>();
-		internal static List<KeyValuePair<Object, double>> s_destroys = new List<KeyValuePair<Object, double>>();
+		internal static List<Object> s_destroys = new List<Object>();
 		internal static List<KeyValuePair<Scene, bool>> s_loads = new List<KeyValuePair<Scene, bool>>();
 		internal static List<Scene> s_scenes = new List<Scene>();
 		static List<GameObject> s_deferred = new List<GameObject>();
@@ -132,9 +121,9 @@ namespace UnityEngine.Host {
 			Each("LateUpdate");
 			foreach (Coroutine co in s_coroutines.ToArray()) if (!co.m_done && co.m_wait is WaitForEndOfFrame) Run(co);
 			s_coroutines.RemoveAll(c => c.m_done);
-			KeyValuePair<Object, double>[] due = s_destroys.FindAll(d => d.Value <= s_time + 1e-6).ToArray();
-			s_destroys.RemoveAll(d => d.Value <= s_time + 1e-6);
-			foreach (KeyValuePair<Object, double> d in due) DestroyNow(d.Key);
+			Object[] due = s_destroys.ToArray();
+			s_destroys.Clear();
+			foreach (Object o in due) DestroyNow(o);
 			KeyValuePair<Scene, bool>[] loads = s_loads.ToArray();
 			s_loads.Clear();
 			foreach (KeyValuePair<Scene, bool> l in loads) Load(l.Key, l.Value);
@@ -186,9 +175,9 @@ namespace UnityEngine.Host {
 		}
 
 		// ---- scenes ----
-		internal static void LoadLevel(string name, int index, bool additive) {
-			Scene s = s_scenes.Find(x => name != null ? x.name == name : x.index == index);
-			if (s == null) { Debug.LogError("Level '" + (name ?? index.ToString()) + "' couldn't be loaded because it has not been added to the build settings."); return; }
+		internal static void LoadLevel(string name, bool additive) {
+			Scene s = s_scenes.Find(x => x.name == name);
+			if (s == null) { Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings."); return; }
 			s_loads.Add(new KeyValuePair<Scene, bool>(s, additive));
 		}
 		static void Load(Scene s, bool additive) {

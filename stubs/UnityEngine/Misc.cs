@@ -16,32 +16,28 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		public static int width { get { return Engine.screenWidth; } }
-		public static int height { get { return Engine.screenHeight; } }
+		public static int width { get { return 640; } }
+		public static int height { get { return 960; } }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application {
-		public static RuntimePlatform platform { get { return Engine.platform; } }
+		// A desktop: the keyboard steers.
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isPlaying { get { return true; } }
 		public static int loadedLevel { get { return Engine.s_loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
-		public static void LoadLevel(string name) { Engine.LoadLevel(name, -1, false); }
-		public static void LoadLevel(int index) { Engine.LoadLevel(null, index, false); }
-		public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, -1, true); }
-		public static void LoadLevelAdditive(int index) { Engine.LoadLevel(null, index, true); }
+		public static void LoadLevel(string name) { Engine.LoadLevel(name, false); }
+		public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, true); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
 
 	public static class Debug {
 		static void Write(string prefix, object message) { if (!Engine.mute) Console.WriteLine(prefix + message); }
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
 	}
 
 	// In memory; Save() writes them to Engine.prefsPath, one "type<TAB>key<TAB>value" line each.
@@ -91,13 +87,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-	}
+	public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119 }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -127,34 +117,19 @@ namespace UnityEngine {
 		public static int NameToLayer(string layerName) { int i; return layerName != null && Engine.s_layers.TryGetValue(layerName, out i) ? i : -1; }
 	}
 
-	// A file:// URL or a plain path is read at once; this machine has no network, so any other URL ends with an error.
+	// A file:// URL or a plain path loads at once when the file exists; this machine has no network, so any other URL ends with an error.
 	public sealed class WWW {
-		public readonly string url;
-		public byte[] bytes { get; private set; }
+		readonly string m_url;
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public WWW(string url) {
-			this.url = url;
+			m_url = url;
 			string path = url.StartsWith("file://") ? url.Substring(7) : url.Contains("://") ? null : url;
 			if (path == null) error = "Could not resolve host: " + url;
-			else {
-				try { bytes = File.ReadAllBytes(path); }
-				catch (Exception e) { error = e.Message; }
-			}
+			else if (!File.Exists(path)) error = "Couldn't open file " + path;
 		}
-		public Texture2D texture {
-			get {
-				Texture2D t = new Texture2D(8, 8);
-				byte[] b = bytes;
-				if (b != null && b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G') {
-					t.width = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
-					t.height = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
-				}
-				t.name = url;
-				return t;
-			}
-		}
+		// Only the file's name is kept: nothing is drawn.
+		public Texture2D texture { get { Texture2D t = new Texture2D(); t.name = m_url; return t; } }
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 	}
 

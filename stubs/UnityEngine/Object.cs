@@ -16,22 +16,19 @@ namespace UnityEngine {
 		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
 		public static bool operator ==(Object a, Object b) { bool an = IsNull(a), bn = IsNull(b); return an || bn ? an && bn : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && m_destroyed; }
 		public override int GetHashCode() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
-		public static void Destroy(Object obj) { Destroy(obj, 0); }
-		public static void Destroy(Object obj, float t) { if ((object)obj != null) Engine.s_destroys.Add(new KeyValuePair<Object, double>(obj, Engine.s_time + t)); }
+		public static void Destroy(Object obj) { if ((object)obj != null) Engine.s_destroys.Add(obj); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
 			if ((object)go != null) go.transform.root.gameObject.m_keep = true;
 		}
 		public static T FindObjectOfType<T>() where T : Object { T[] all = FindObjectsOfType<T>(); return all.Length > 0 ? all[0] : null; }
-		public static Object FindObjectOfType(Type t) { Object[] all = FindObjectsOfType(t); return all.Length > 0 ? all[0] : null; }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 		public static Object[] FindObjectsOfType(Type t) {
 			List<Object> r = new List<Object>();
@@ -53,7 +50,6 @@ namespace UnityEngine {
 		public bool isStatic;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			Transform t = new Transform();
@@ -82,8 +78,7 @@ namespace UnityEngine {
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = Engine.NewComponent(type, this);
 			Engine.InitFields(c, 0);
 			Engine.Refresh(this);
@@ -121,9 +116,7 @@ namespace UnityEngine {
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
@@ -133,7 +126,6 @@ namespace UnityEngine {
 		public Transform transform { get { return m_go.transform; } }
 		public override string name { get { return m_go.name; } set { m_go.name = value; } }
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return m_go.GetComponent(t); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
@@ -141,13 +133,9 @@ namespace UnityEngine {
 		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
 		public Collider collider { get { return m_go.collider; } }
 		public Rigidbody rigidbody { get { return m_go.rigidbody; } }
-		public Renderer renderer { get { return m_go.renderer; } }
 		public Animation animation { get { return m_go.animation; } }
-		public Camera camera { get { return m_go.camera; } }
-		public ParticleSystem particleSystem { get { return m_go.particleSystem; } }
 	}
 
 	public sealed class Transform : Component {
@@ -182,7 +170,6 @@ namespace UnityEngine {
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
@@ -200,14 +187,6 @@ namespace UnityEngine {
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public Transform Find(string name) {
-			Transform t = this;
-			foreach (string part in name.Split('/')) {
-				t = t.m_children.Find(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
 	}
 
 	public class Behaviour : Component {
@@ -222,10 +201,7 @@ namespace UnityEngine {
 		internal bool m_awoken, m_started, m_onEnabled;
 		internal List<Coroutine> m_coroutines;
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value) {
-			return Engine.StartCoroutine(this, Engine.Invoke(this, methodName, value) as IEnumerator, methodName);
-		}
+		public Coroutine StartCoroutine(string methodName) { return Engine.StartCoroutine(this, Engine.Invoke(this, methodName, null) as IEnumerator, methodName); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_method == methodName); }
 	}
 
@@ -238,8 +214,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class YieldInstruction { }
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal IEnumerator m_routine;
 		internal string m_method;
 		internal bool m_done;
@@ -248,24 +223,21 @@ namespace UnityEngine {
 		internal int m_frame;
 		internal Coroutine m_waiter;
 	}
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal float m_seconds;
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute {
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
-		public RequireComponent(Type t, Type t2, Type t3) { m_Type0 = t; m_Type1 = t2; m_Type2 = t3; }
 	}
 }
