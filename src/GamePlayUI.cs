@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Base class for gameplay HUD elements; its widgets are shown only while the state is PLAYING.
+/// Base class for gameplay HUD elements; its widgets are shown only while the state is PLAY.
 /// </summary>
 public class GamePlayUI : ZenvaVio.CustomBehaviour 
 {
@@ -43,7 +43,7 @@ public class GamePlayUI : ZenvaVio.CustomBehaviour
 
 	protected virtual void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
 	{
-		// Hide runs before show, so a PLAYING-to-PLAYING change ends up visible.
+		// Hide runs before show, so a PLAY-to-PLAY change ends up visible.
 		if(GamePlayAttribute.GameState.PLAY == _prev)
 		{
 			MakeVisible(false);

@@ -124,8 +124,8 @@ public class ItemManager : LevelObjectManager<ItemManager>
 		item.Show();
 		item.gameObject.SetActive(true);
 
-		// The previous item is remembered so CreateRandomItem can avoid repeating the same type.
-		m_prevItem = m_currentItem;
+		// The item is remembered so the next CreateRandomItem can avoid repeating its type.
+		m_prevItem = item;
 		m_currentItem = item;
 
 		return item;
@@ -158,13 +158,13 @@ public class ItemManager : LevelObjectManager<ItemManager>
 
 	protected override void OnCameraPass(LevelObject _object)
 	{
-		base.OnCameraPass(_object);
 		if (_object == m_currentItem)
 		{
 			// The next spawn z is measured from where the missed item was, so a new one appears
 			// 300 to 400 units further on by default.
 			RandomItemPosition(_object.cachedTransform.position.z);
 		}
+		base.OnCameraPass(_object);
 	}
 
 	public override void Stash(LevelObject _object)

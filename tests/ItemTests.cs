@@ -73,6 +73,34 @@ public class ItemTests : GameTest
 	}
 
 	[Fact]
+	public void MissedItemPutsTheNextOne300To400OnFromIt()
+	{
+		ItemManager items = Run();
+		player.isInvincible = true;
+		// In the next lane, so the player runs past it.
+		Item item = items.CreateItem(ItemData.ItemType.VEST, player.transform.position + new Vector3(Lane.WIDTH, 0f, 150f));
+		StepUntil(() => !item.gameObject.activeSelf, 400);
+		Assert.InRange(Field<float>(items, "m_nextItemPosition") - item.transform.position.z, 300f, 400f);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void ItemsInARowDifferInType()
+	{
+		ItemManager items = Run();
+		ItemData.ItemType prev = ItemData.ItemType.NONE;
+		for (int i = 0; i < 10; i++)
+		{
+			// Each is stashed, as a pickup or a miss does, before the next is drawn.
+			Item item = items.CreateRandomItem(player.transform.position + new Vector3(0f, 0f, 100f));
+			Assert.NotEqual(prev, item.data.itemType);
+			prev = item.data.itemType;
+			items.Stash(item);
+		}
+		NoEngineErrors();
+	}
+
+	[Fact]
 	public void GliderFliesUpWithFlyingCoinsThenLands()
 	{
 		int flying = 0, landing = 0;
