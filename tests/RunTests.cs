@@ -140,7 +140,7 @@ public class RunTests : GameTest
 		}
 		else
 		{
-			foreach (Touch t in new[] { new Touch(0, from, TouchPhase.Began), new Touch(0, from, TouchPhase.Stationary), new Touch(0, to, TouchPhase.Ended) })
+			foreach (Touch t in new[] { new Touch(from, TouchPhase.Began), new Touch(from, TouchPhase.Stationary), new Touch(to, TouchPhase.Ended) })
 			{
 				Engine.SetTouches(t);
 				Engine.Step();
@@ -208,6 +208,11 @@ public class RunTests : GameTest
 		Assert.Equal(new object[] { ItemManager.instance, KickOffBonusManager.instance }, offered.Select(d => d.Target));
 		Obstacle block = GameObject.Find("_Obstacle").GetComponentsInChildren<Obstacle>().First(o => Obstacle.ObjectSize.LARGE == o.size);
 		float blockZ = block.transform.position.z;
+		// The first stretch's hurdle rides a moving parent with three coins, down the outer right lane.
+		MovingObject mover = Object.FindObjectOfType<MovingObject>();
+		LevelObject[] riders = mover.GetComponentsInChildren<LevelObject>();
+		Assert.Equal(new[] { 1, 3 }, new[] { riders.Count(o => o is Obstacle), riders.Count(o => o is Coin) });
+		float moverZ = mover.transform.position.z;
 
 		// The outer lane is clear of the layouts' blocks and coins.
 		Press(KeyCode.A);
@@ -216,6 +221,9 @@ public class RunTests : GameTest
 		StepUntil(() => block.isHidden, 60);
 		StepUntil(() => !block.isHidden, 100);
 		Assert.True(block.transform.position.z > blockZ + 100f);
+		// Passed by the camera, the moving parent let go of its riders and went.
+		Assert.True(null == mover);
+		Assert.All(riders, o => Assert.True(o.isHidden || o.transform.position.z > moverZ + 100f));
 		float camera = GamePlayCamera.instance.transform.position.z;
 		LevelObject[] shown = Object.FindObjectsOfType<LevelObject>().Where(o => !o.isHidden && o.transform.position.y > -100f).ToArray();
 		Assert.All(shown, o => Assert.True(o.transform.position.z > camera - 2f, o.name + " passed and not stashed"));
@@ -348,10 +356,9 @@ public class RunTests : GameTest
 		Assert.Equal(all.Length, root.GetComponentsInChildren<Obstacle>(true).Length);
 		Assert.Equal(2, hurdles.Count(h => null == h));
 
-		// A purged hurdle is out of its pool: the one left is reused.
+		// A purged hurdle is out of its pool: one of those left is reused.
 		manager.AddObjectConfiguration(configs[2], stretch, null);
-		Obstacle hurdle = hurdles.Single(h => null != h);
-		Assert.True(hurdle.gameObject.activeSelf && !hurdle.isHidden);
+		Assert.Single(hurdles, h => null != h && h.gameObject.activeSelf && !h.isHidden);
 		Assert.Equal(all.Length, root.GetComponentsInChildren<Obstacle>(true).Length);
 		NoEngineErrors();
 	}

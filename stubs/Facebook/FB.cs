@@ -2,16 +2,15 @@
 // users and friendships the host or a test adds. Callbacks run at once, on the caller's thread.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace Facebook
 {
-	public delegate void FacebookDelegate(FBResult result);
+	public delegate void FacebookDelegate(FBResult _result);
 	public delegate void InitDelegate();
-	public delegate void HideUnityDelegate(bool isUnityShown);
+	public delegate void HideUnityDelegate(bool _isUnityShown);
 
 	public enum HttpMethod
 	{
@@ -20,10 +19,10 @@ namespace Facebook
 
 	public class FBResult
 	{
-		public FBResult(string text, string error = null)
+		public FBResult(string _text, string _error = null)
 		{
-			Text = text;
-			Error = error;
+			Text = _text;
+			Error = _error;
 		}
 
 		public string Text { get; private set; }
@@ -32,26 +31,26 @@ namespace Facebook
 
 	public static class FB
 	{
-		static readonly Regex s_friendsQuery = new Regex(@"^SELECT uid FROM user WHERE uid IN \(SELECT uid2 FROM friend WHERE uid1 = me\(\)\) AND is_app_user=1 ORDER BY rand\(\) limit (\d+)$");
-		static readonly Dictionary<string, string[]> s_users = new Dictionary<string, string[]>();
-		static readonly Dictionary<string, List<string>> s_friends = new Dictionary<string, List<string>>();
-		static string s_userId;
+		private static readonly Regex s_friendsQuery = new Regex(@"^SELECT uid FROM user WHERE uid IN \(SELECT uid2 FROM friend WHERE uid1 = me\(\)\) AND is_app_user=1 ORDER BY rand\(\) limit (\d+)$");
+		private static readonly Dictionary<string, string[]> s_users = new Dictionary<string, string[]>();
+		private static readonly Dictionary<string, List<string>> s_friends = new Dictionary<string, List<string>>();
+		private static string s_userId;
 
 		#region Host and test API
 		// The user the next Login signs in as; null (or an unknown id) answers as cancelled.
 		public static string loginAs { get; set; }
 
-		public static void AddUser(string id, string name, string pictureUrl)
+		public static void AddUser(string _id, string _name, string _pictureUrl)
 		{
-			s_users[id] = new[] { name, pictureUrl };
+			s_users[_id] = new string[] { _name, _pictureUrl };
 		}
 
-		public static void AddFriendship(string a, string b)
+		public static void AddFriendship(string _a, string _b)
 		{
-			if (!FriendsOf(a).Contains(b))
+			if (!FriendsOf(_a).Contains(_b))
 			{
-				FriendsOf(a).Add(b);
-				FriendsOf(b).Add(a);
+				FriendsOf(_a).Add(_b);
+				FriendsOf(_b).Add(_a);
 			}
 		}
 
@@ -63,20 +62,17 @@ namespace Facebook
 			loginAs = null;
 		}
 
-		static List<string> FriendsOf(string id)
+		private static List<string> FriendsOf(string _id)
 		{
 			List<string> list;
-			if (!s_friends.TryGetValue(id, out list))
-			{
-				s_friends[id] = list = new List<string>();
-			}
+			if (!s_friends.TryGetValue(_id, out list)) { s_friends[_id] = list = new List<string>(); }
 			return list;
 		}
 		#endregion
 
 		public static bool IsLoggedIn
 		{
-			get { return s_userId != null; }
+			get { return null != s_userId; }
 		}
 
 		public static string UserId
@@ -84,21 +80,16 @@ namespace Facebook
 			get { return s_userId ?? string.Empty; }
 		}
 
-		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		public static void Init(InitDelegate _onInitComplete, HideUnityDelegate _onHideUnity = null, string _authResponse = null)
 		{
-			onInitComplete();
+			_onInitComplete();
 		}
 
-		public static void Login(string scope = "", FacebookDelegate callback = null)
+		// The answer carries no text: callers look at IsLoggedIn.
+		public static void Login(string _scope = "", FacebookDelegate _callback = null)
 		{
-			if (loginAs != null && s_users.ContainsKey(loginAs))
-			{
-				s_userId = loginAs;
-			}
-			if (callback != null)
-			{
-				callback(new FBResult(JsonSerializer.Serialize(new Dictionary<string, object> { { "is_logged_in", IsLoggedIn }, { "user_id", UserId }, { "cancelled", !IsLoggedIn } })));
-			}
+			if (null != loginAs && s_users.ContainsKey(loginAs)) { s_userId = loginAs; }
+			if (null != _callback) { _callback(new FBResult(string.Empty)); }
 		}
 
 		public static void Logout()
@@ -106,60 +97,56 @@ namespace Facebook
 			s_userId = null;
 		}
 
-		public static void PublishInstall(FacebookDelegate callback = null)
+		public static void PublishInstall(FacebookDelegate _callback = null)
 		{
-			if (callback != null)
-			{
-				callback(new FBResult("true"));
-			}
+			if (null != _callback) { _callback(new FBResult("true")); }
 		}
 
-		public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+		public static void API(string _query, HttpMethod _method, FacebookDelegate _callback = null, Dictionary<string, string> _formData = null)
 		{
-			FBResult result = Answer(query);
-			if (callback != null)
-			{
-				callback(result);
-			}
+			FBResult result = Answer(_query);
+			if (null != _callback) { _callback(result); }
 		}
 
-		static FBResult Answer(string query)
+		private static FBResult Answer(string _query)
 		{
-			if (!IsLoggedIn)
-			{
-				return new FBResult(string.Empty, "An active access token must be used to query information about the current user.");
-			}
-			if (query.StartsWith("/me?fields="))
+			if (!IsLoggedIn) { return new FBResult(string.Empty, "Not logged in"); }
+			if (_query.StartsWith("/me?fields="))
 			{
 				string[] user = s_users[s_userId];
-				var me = new Dictionary<string, object>();
-				foreach (string field in query.Substring(11).Split(','))
+				Dictionary<string, object> me = new Dictionary<string, object>();
+				foreach (string field in _query.Substring(11).Split(','))
 				{
 					switch (field.Split('.')[0])
 					{
 					case "id": me["id"] = s_userId; break;
 					case "name": me["name"] = user[0]; break;
 					case "picture": me["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", user[1] }, { "is_silhouette", false } } } }; break;
-					default: return new FBResult(string.Empty, "(#100) Tried accessing nonexisting field (" + field + ")");
+					default: return new FBResult(string.Empty, "Unknown field: " + field);
 					}
 				}
 				return new FBResult(JsonSerializer.Serialize(me));
 			}
-			Match m = query.StartsWith("/fql?q=") ? s_friendsQuery.Match(Uri.UnescapeDataString(query.Substring(7).Replace('+', ' '))) : Match.Empty;
+			Match m = _query.StartsWith("/fql?q=") ? s_friendsQuery.Match(Uri.UnescapeDataString(_query.Substring(7).Replace('+', ' '))) : Match.Empty;
 			if (m.Success)
 			{
-				var rows = FriendsOf(s_userId).Where(s_users.ContainsKey).Take(int.Parse(m.Groups[1].Value))
-					.Select(id => new Dictionary<string, object> { { "uid", id } }).ToList();
+				int limit = int.Parse(m.Groups[1].Value);
+				List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
+				foreach (string id in FriendsOf(s_userId))
+				{
+					if (rows.Count == limit) { break; }
+					if (s_users.ContainsKey(id)) { rows.Add(new Dictionary<string, object> { { "uid", id } }); }
+				}
 				return new FBResult(JsonSerializer.Serialize(new Dictionary<string, object> { { "data", rows } }));
 			}
-			return new FBResult(string.Empty, "Unsupported request: " + query);
+			return new FBResult(string.Empty, "Unsupported request: " + _query);
 		}
 
 		public static class AppEvents
 		{
-			public static void LogEvent(string logEvent)
+			public static void LogEvent(string _logEvent)
 			{
-				Debug.Log("FB.AppEvents.LogEvent " + logEvent);
+				Debug.Log("FB.AppEvents.LogEvent " + _logEvent);
 			}
 		}
 	}

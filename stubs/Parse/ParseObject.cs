@@ -1,7 +1,6 @@
 // Stands in for the Parse SDK's ParseObject and attributes, and for the Parse server: an in-process store.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -11,9 +10,9 @@ namespace Parse
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ParseClassNameAttribute : Attribute
 	{
-		public ParseClassNameAttribute(string className)
+		public ParseClassNameAttribute(string _className)
 		{
-			ClassName = className;
+			ClassName = _className;
 		}
 
 		public string ClassName { get; private set; }
@@ -22,9 +21,9 @@ namespace Parse
 	[AttributeUsage(AttributeTargets.Property)]
 	public sealed class ParseFieldNameAttribute : Attribute
 	{
-		public ParseFieldNameAttribute(string fieldName)
+		public ParseFieldNameAttribute(string _fieldName)
 		{
-			FieldName = fieldName;
+			FieldName = _fieldName;
 		}
 
 		public string FieldName { get; private set; }
@@ -40,37 +39,37 @@ namespace Parse
 		{
 		}
 
-		internal static string ClassNameOf(Type type)
+		internal static string ClassNameOf(Type _type)
 		{
-			return type.GetCustomAttribute<ParseClassNameAttribute>().ClassName;
+			return _type.GetCustomAttribute<ParseClassNameAttribute>().ClassName;
 		}
 
-		string FieldNameOf(string propertyName)
+		private string FieldNameOf(string _propertyName)
 		{
-			var attr = GetType().GetProperty(propertyName).GetCustomAttribute<ParseFieldNameAttribute>();
-			return attr == null ? propertyName : attr.FieldName;
+			ParseFieldNameAttribute attr = GetType().GetProperty(_propertyName).GetCustomAttribute<ParseFieldNameAttribute>();
+			return null == attr ? _propertyName : attr.FieldName;
 		}
 
-		public object this[string key]
+		public object this[string _key]
 		{
-			get { return m_data[key]; }
-			set { m_data[key] = value; }
+			get { return m_data[_key]; }
+			set { m_data[_key] = value; }
 		}
 
-		protected T GetProperty<T>([CallerMemberName] string propertyName = null)
+		protected T GetProperty<T>([CallerMemberName] string _propertyName = null)
 		{
 			object value;
-			return m_data.TryGetValue(FieldNameOf(propertyName), out value) ? (T)value : default(T);
+			return m_data.TryGetValue(FieldNameOf(_propertyName), out value) ? (T)value : default(T);
 		}
 
-		protected void SetProperty<T>(T value, [CallerMemberName] string propertyName = null)
+		protected void SetProperty<T>(T _value, [CallerMemberName] string _propertyName = null)
 		{
-			m_data[FieldNameOf(propertyName)] = value;
+			m_data[FieldNameOf(_propertyName)] = _value;
 		}
 
 		public Task SaveAsync()
 		{
-			var data = new Dictionary<string, object>(m_data);
+			Dictionary<string, object> data = new Dictionary<string, object>(m_data);
 			return Task.Run(() => ParseServer.Save(this, data));
 		}
 	}
@@ -78,9 +77,9 @@ namespace Parse
 	// The server side: rows by class name. Tests call Reset between runs.
 	public static class ParseServer
 	{
-		static readonly object s_lock = new object();
-		static readonly Dictionary<string, Dictionary<string, Dictionary<string, object>>> s_classes = new Dictionary<string, Dictionary<string, Dictionary<string, object>>>();
-		static int s_nextId;
+		private static readonly object s_lock = new object();
+		private static readonly Dictionary<string, Dictionary<string, Dictionary<string, object>>> s_classes = new Dictionary<string, Dictionary<string, Dictionary<string, object>>>();
+		private static int s_nextId;
 
 		public static void Reset()
 		{
@@ -91,35 +90,33 @@ namespace Parse
 			}
 		}
 
-		internal static void Save(ParseObject obj, Dictionary<string, object> data)
+		internal static void Save(ParseObject _obj, Dictionary<string, object> _data)
 		{
-			string className = ParseObject.ClassNameOf(obj.GetType());
+			string className = ParseObject.ClassNameOf(_obj.GetType());
 			lock (s_lock)
 			{
 				Dictionary<string, Dictionary<string, object>> rows;
-				if (!s_classes.TryGetValue(className, out rows))
-				{
-					s_classes[className] = rows = new Dictionary<string, Dictionary<string, object>>();
-				}
-				if (obj.m_objectId == null)
-				{
-					obj.m_objectId = (++s_nextId).ToString("x8");
-				}
-				rows[obj.m_objectId] = data;
+				if (!s_classes.TryGetValue(className, out rows)) { s_classes[className] = rows = new Dictionary<string, Dictionary<string, object>>(); }
+				if (null == _obj.m_objectId) { _obj.m_objectId = (++s_nextId).ToString("x8"); }
+				rows[_obj.m_objectId] = _data;
 			}
 		}
 
-		internal static List<KeyValuePair<string, Dictionary<string, object>>> Rows(string className)
+		internal static List<KeyValuePair<string, Dictionary<string, object>>> Rows(string _className)
 		{
+			List<KeyValuePair<string, Dictionary<string, object>>> copy = new List<KeyValuePair<string, Dictionary<string, object>>>();
 			lock (s_lock)
 			{
 				Dictionary<string, Dictionary<string, object>> rows;
-				if (!s_classes.TryGetValue(className, out rows))
+				if (s_classes.TryGetValue(_className, out rows))
 				{
-					return new List<KeyValuePair<string, Dictionary<string, object>>>();
+					foreach (KeyValuePair<string, Dictionary<string, object>> r in rows)
+					{
+						copy.Add(new KeyValuePair<string, Dictionary<string, object>>(r.Key, new Dictionary<string, object>(r.Value)));
+					}
 				}
-				return rows.Select(r => new KeyValuePair<string, Dictionary<string, object>>(r.Key, new Dictionary<string, object>(r.Value))).ToList();
 			}
+			return copy;
 		}
 	}
 }
