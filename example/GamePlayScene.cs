@@ -133,7 +133,16 @@ public static partial class Scenes
 			o.gameObject.tag = Global.OBSTACLE_TAG;
 		}
 
-		ObjectConfiguration start = Config("Start", heights, 40f, Row(2, 5, 10, 0));
+		// The first stretch also has a hurdle coming down the outer right lane on a moving parent,
+		// with coins riding behind it.
+		ObjectConfiguration start = Config("Start", heights, 40f, Row(2, 5, 10, 0), Place(hurdle, 4, 0f));
+		start.m_obstacles[0].m_movingParentIndex = 0;
+		Transform mover = Add<MovingObject>("Mover", start.transform, "m_velocity", new Vector3(0f, 0f, -2f)).transform;
+		mover.localPosition = new Vector3(0f, 0f, 30f);
+		for (int i = 0; i < 3; i++)
+		{
+			Add<CoinIndex>("RidingCoin" + i, mover, "m_config", start, "m_lane", 4, "m_row", 16 + i, "m_jumpLoc", 0, "m_jumpIndex", i);
+		}
 		ObjectConfiguration[] configs = {
 			Config("CoinsAndBlock", heights, 30f, Row(2, 0, 8, 0), Place(block, 2, 24f)),
 			Config("SideBlocks", heights, 30f, Row(2, 2, 10, 0), Place(block, 1, 12f), Place(block, 3, 12f)),
@@ -190,7 +199,7 @@ public static partial class Scenes
 		Add<MangoCounter>(go, "m_label", Add<UILabel>(go));
 
 		go = Node("PauseButton", ui);
-		PauseButton pause = Add<PauseButton>(go, "m_popupPrefab", Popup<PausePopup>("PausePopup", null, "Resume"));
+		PauseButton pause = Add<PauseButton>(go, "m_popupPrefab", PausePopupPrefab());
 		Set(pause, "m_button", Button(go, pause, "OnButtonClick"));
 
 		go = Node("ReplayCountDown", ui);
@@ -211,8 +220,12 @@ public static partial class Scenes
 		Add<PowerMeter>(go, "m_meter", Add<UISprite>("Meter", go.transform), "m_icon", Add<UISprite>("Icon", go.transform),
 			"m_countDown", Add<CountDownUI>(count, "m_counter", Label("Counter", count.transform)));
 
+		// The bonus slides in, and out when its time is up.
 		go = Node("ScoreBonusUI", ui);
-		Add<ScoreBonusUI>(go, "m_bonusText", Label("BonusText", go.transform));
+		TweenPosition slide = Add<TweenPosition>(go, "to", new Vector3(0f, -100f, 0f), "duration", 0.3f);
+		slide.enabled = false;
+		ScoreBonusUI bonus = Add<ScoreBonusUI>(go, "m_bonusText", Label("BonusText", go.transform), "m_tweenAnimation", slide);
+		slide.onFinished.Add(new EventDelegate(bonus, "OnTweenEnd"));
 
 		go = Node("NotificationMessage", ui);
 		Add<NotificationMessage>(go, "m_messages", Label("Message", go.transform), "m_localizationPrefab", LocalizationPrefab(),
@@ -232,6 +245,19 @@ public static partial class Scenes
 		Set(levelUp, "m_playerLevel", Label("Level", t), "m_rewardLabel", Label("Reward", t),
 			"m_bonusLabel", Localize("Bonus", t, "LBL_LEVEL_BONUS"), "m_levelUpSoundFx", SoundFx.LEVEL_UP);
 		Add<EndGameUIController>("EndGameUIController", ui, "m_resultPopupPrefab", result, "m_levelUpPopupPrefab", levelUp);
+	}
+
+	/// <summary>
+	/// Resume, and Home, which asks first in a child popup.
+	/// </summary>
+	static PausePopup PausePopupPrefab()
+	{
+		PausePopup popup = Popup<PausePopup>("PausePopup", null, "Resume");
+		Popup ask = Popup<Popup>("HomeConfirmation", popup.transform, "Yes", null, "No");
+		ask.gameObject.SetActive(false);
+		GameObject home = Node("Home", popup.transform);
+		Button(home, Add<HomeButton>(home, "m_confirmationPopup", ask), "OnPressed");
+		return popup;
 	}
 
 	static AnimationClip Clip(GameObject _go, string _name)

@@ -43,11 +43,12 @@ public abstract class GameTest : IDisposable
 		Assert.Equal(_scene, Application.loadedLevelName);
 	}
 
-	/// <summary>Boots the game to the start screen, as the example does.</summary>
+	/// <summary>Boots the game to the start screen, as the example does, and runs its first frame.</summary>
 	protected void Boot()
 	{
 		Application.LoadLevel(Scenes.BOOT);
 		StepUntil(() => Application.loadedLevelName == Scenes.START_SCREEN, 30);
+		Engine.Step();
 	}
 
 	/// <summary>Boots, then loads GamePlay and runs until the run is under way.</summary>
