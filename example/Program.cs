@@ -135,9 +135,20 @@ public static class Program
 		}
 		Console.WriteLine();
 		s_listed.Clear();
-		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>()) { List(popup.GetComponentsInChildren<UIButton>()); }
+		// Child popups (made after their parents) first.
+		Popup[] popups = UnityEngine.Object.FindObjectsOfType<Popup>();
+		for (int i = popups.Length - 1; i >= 0; i--) { List(popups[i].GetComponentsInChildren<UIButton>()); }
 		List(UnityEngine.Object.FindObjectsOfType<UIButton>());
-		for (int i = 0; i < s_listed.Count; i++) { Console.WriteLine("  " + (i + 1) % 10 + " " + s_listed[i].name); }
+		for (int i = 0; i < s_listed.Count; i++) { Console.WriteLine("  " + (i + 1) % 10 + " " + PlaceOf(s_listed[i].transform)); }
+	}
+
+	/// <summary>
+	/// A button's place on the screen, e.g. Glider/Upgrade/Button (clones and the UI root unnamed).
+	/// </summary>
+	static string PlaceOf(Transform _t)
+	{
+		string name = _t.name.Replace("(Clone)", string.Empty);
+		return null == _t.parent || "UI Root" == _t.parent.name ? name : PlaceOf(_t.parent) + "/" + name;
 	}
 
 	static void List(UIButton[] _buttons)

@@ -1,23 +1,13 @@
-using System.Collections.Generic;
 using UnityEngine;
 using ZenvaVio;
 
 /// <summary>
-/// Keeps what is playing: the music and the effects started and not stopped. There is no audio
-/// device, so it only tracks and logs.
+/// Keeps the music playing. There is no audio device, so it logs the effects and music it starts
+/// and stops.
 /// </summary>
 public class SoundManager : SingletonBehaviour<SoundManager>
 {
 	private string m_bgm = string.Empty;
-	private int m_bgmStarts;
-	private readonly List<string> m_sfx = new List<string>();
-
-	public string bgm { get { return m_bgm; } }
-	/// <summary>
-	/// Times the music was started or restarted.
-	/// </summary>
-	public int bgmStarts { get { return m_bgmStarts; } }
-	public IList<string> playingSfx { get { return m_sfx.AsReadOnly(); } }
 
 	void Awake()
 	{
@@ -27,13 +17,12 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 	public void PlaySfx(string _id)
 	{
 		if (string.IsNullOrEmpty(_id)) { return; }
-		if (!m_sfx.Contains(_id)) { m_sfx.Add(_id); }
 		Debug.Log("[Sound] sfx " + _id);
 	}
 
 	public void StopSfx(string _id)
 	{
-		m_sfx.Remove(_id);
+		Debug.Log("[Sound] stop " + _id);
 	}
 
 	/// <summary>
@@ -43,13 +32,14 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 	{
 		if (string.IsNullOrEmpty(_id) || (_id == m_bgm && !_replay)) { return; }
 		m_bgm = _id;
-		m_bgmStarts++;
 		Debug.Log("[Sound] bgm " + _id);
 	}
 
 	public void StopBgm(string _id)
 	{
-		if (_id == m_bgm) { m_bgm = string.Empty; }
+		if (!IsBgmPlaying(_id)) { return; }
+		m_bgm = string.Empty;
+		Debug.Log("[Sound] stop " + _id);
 	}
 
 	public bool IsBgmPlaying(string _id)

@@ -76,9 +76,18 @@ public abstract class GameTest : IDisposable
 		return (T)Scenes.Get(_target, _field);
 	}
 
+	/// <summary>Taps a button as NGUI does: pressed, released, then clicked.</summary>
 	protected static void Click(UIButton _button)
 	{
+		_button.SendMessage("OnPress", true);
+		_button.SendMessage("OnPress", false);
 		_button.SendMessage("OnClick");
+	}
+
+	/// <summary>The active button of that name in the loaded scenes and open popups.</summary>
+	protected static UIButton Button(string _name)
+	{
+		return Array.Find(UnityEngine.Object.FindObjectsOfType<UIButton>(), _b => _b.name == _name && _b.gameObject.activeInHierarchy);
 	}
 
 	/// <summary>Runs the action with the engine's log on and returns what it printed.</summary>

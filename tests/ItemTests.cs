@@ -55,19 +55,17 @@ public class ItemTests : GameTest
 		Assert.True(meter.gameObject.activeSelf);
 		Assert.Equal(new[] { "icon_glider", "icon_magnet", "icon_nikiairshoe", "icon_rainbowsock", "icon_shieldvest" }[(int)m_picked.itemType],
 			((UISprite)Scenes.Get(meter, "m_icon")).spriteName);
-		Assert.Equal("BGM_POWER_UP", SoundManager.instance.bgm);
+		Assert.True(SoundPlayer.IsBgmPlaying("BGM_POWER_UP"));
 		// The example's GET_X_ITEM counts magnets: 1 of 5.
 		Assert.Equal(ItemData.ItemType.MAGNET == m_picked.itemType ? 0.2f : 0f, Achievements.First(_a => _a.id == "GET_X_ITEM").progress);
 
-		StepUntil(() => m_warnTime > 0f, 100);
+		Assert.Contains("[Sound] sfx UI_COUNTDOWN", Log(() => StepUntil(() => m_warnTime > 0f, 100)));
 		Assert.InRange(m_warnTime - m_pickTime, m_picked.effectDuration - 3f - 0.01f, m_picked.effectDuration - 3f + 0.21f);
 		Assert.True(((CountDownUI)Scenes.Get(meter, "m_countDown")).gameObject.activeSelf);
-		Assert.Contains("UI_COUNTDOWN", SoundManager.instance.playingSfx);
-		WaitForStop();
+		Assert.Contains("[Sound] stop UI_COUNTDOWN", Log(WaitForStop));
 		Assert.InRange(m_stopTime - m_pickTime, m_picked.effectDuration - 0.01f, m_picked.effectDuration + 0.21f);
 		Assert.False(meter.gameObject.activeSelf);
-		Assert.Equal("BGM_GAME", SoundManager.instance.bgm);
-		Assert.DoesNotContain("UI_COUNTDOWN", SoundManager.instance.playingSfx);
+		Assert.True(SoundPlayer.IsBgmPlaying("BGM_GAME"));
 		Assert.InRange((float)Scenes.Get(items, "m_nextItemPosition") - player.transform.position.z, 300f, 400f);
 		NoEngineErrors();
 	}
@@ -188,7 +186,7 @@ public class ItemTests : GameTest
 	}
 
 	[Fact]
-	public void VestSmashesObstacles()
+	public void VestSmashesObstaclesForFifteen()
 	{
 		Run();
 		// Waits for an obstacle in the player's lane 5 to 20 ahead, then puts a vest before it.
@@ -197,9 +195,14 @@ public class ItemTests : GameTest
 		ItemManager.instance.CreateItem(ItemData.ItemType.VEST, player.transform.position + new Vector3(0f, 0f, 3f));
 		Obstacle hit = null;
 		ObstacleManager.instance.onPlayerHitObstacle += (_o, _p) => hit = _o;
-		StepUntil(() => null != hit, 40);
+		string log = Log(() => StepUntil(() => null != hit, 40));
 		Assert.Equal(Obstacle.CollisionResult.OBJECT_DESTROYED, hit.collisionResult);
 		Assert.Equal(1, GamePlayAttribute.instance.life);
+		// Smashed for 15 extra, with the sound of its size.
+		Assert.Contains("[Sound] sfx ENV_SMASH_OBJ_" + (Obstacle.ObjectSize.LARGE == hit.size ? "BIG" : "SMALL"), log);
+		Engine.Step();
+		Assert.Equal(15, PlayerScore.instance.extra);
+		Assert.Equal("+15", Field<UILabel>(Object.FindObjectOfType<ScoreBonusUI>(), "m_bonusText").text);
 		WaitForStop();
 		Assert.False(player.isInvincible);
 		NoEngineErrors();

@@ -238,7 +238,7 @@ public class PopupTests : GameTest
 		Assert.Contains("Social.ReportProgress: achievement.running ", log);
 		Assert.Contains("Social.ReportProgress: achievement.fb_like ", log);
 		Assert.Equal(currency + 175 + mango, PlayerPrefs.GetInt("mango"));
-		Assert.Equal("game/play/score/4000", GoogleAnalyticsManager.instance.lastEvent);
+		Assert.Contains("[GoogleAnalytics] game/play/score/4000", log);
 		Engine.Step();
 		Assert.Equal(Scenes.CHARACTER_INFO, Application.loadedLevelName);
 		NoEngineErrors();

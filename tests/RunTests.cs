@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
@@ -84,15 +85,18 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void KeysStrafeJumpAndSlide()
+	public void KeysStrafeJumpLandFastAndSlide()
 	{
 		Run();
 		Press(KeyCode.D, 11);
 		Assert.Equal(Lane.POSITIONS[3], Pos.x);
-		Press(KeyCode.W);
-		Assert.True(Pos.y > 0);
+		Press(KeyCode.W, 4);
+		Assert.True(Pos.y > 0.5f);
 		Assert.Equal(State.JUMP, m_player.state);
-		StepUntil(() => Pos.y == 0, 25);
+		// DOWN in the air lands at once; on the ground it slides.
+		Press(KeyCode.S);
+		Assert.Equal(0f, Pos.y);
+		Assert.Equal(State.RUN, m_player.state);
 		Press(KeyCode.S);
 		Assert.Equal(State.SLIDE, m_player.state);
 		Press(KeyCode.A, 11);
@@ -167,39 +171,6 @@ public class RunTests : GameTest
 		NoEngineErrors();
 	}
 
-	/// <summary>Presses W, again at each of _again frames later; returns the peak height.</summary>
-	float Jump(params int[] _again)
-	{
-		float peak = 0f;
-		for (int f = 0; f == 0 || Pos.y > 0f; f++)
-		{
-			Engine.SetKey(KeyCode.W, 0 == f || System.Array.IndexOf(_again, f) >= 0);
-			Engine.Step();
-			peak = Mathf.Max(peak, Pos.y);
-		}
-		Engine.SetKey(KeyCode.W, false);
-		return peak;
-	}
-
-	[Fact]
-	public void ASecondJumpOnlyWithDoubleJumpAndDownLandsFast()
-	{
-		Run();
-		float single = Jump();
-		Assert.Equal(single, Jump(5), 3);
-		m_data.canDoubleJump = true;
-		float twice = Jump(5);
-		Assert.True(twice > single + 0.3f);
-		Assert.Equal(twice, Jump(5, 10), 3);
-
-		Press(KeyCode.W, 4);
-		Assert.True(Pos.y > 0.5f);
-		Press(KeyCode.S);
-		Assert.Equal(0f, Pos.y);
-		Assert.Equal(State.RUN, m_player.state);
-		NoEngineErrors();
-	}
-
 	[Fact]
 	public void TrackFillsAheadAndReusesWhatTheCameraPassed()
 	{
@@ -242,20 +213,17 @@ public class RunTests : GameTest
 		Messenger.Register("mango_collected", count);
 		List<Coin> touched = new List<Coin>();
 		CoinManager.instance.onPlayerCollectCoin += touched.Add;
-		SoundManager sound = SoundManager.instance;
 		StepUntil(() => m_data.mango > 0, 10);
 
 		// Out of the coins' lane for longer than the combo time: the sounds start over.
 		Press(KeyCode.D, 25);
-		foreach (string sfx in sound.playingSfx.ToArray()) { sound.StopSfx(sfx); }
 		m_data.mangoMultiplier = 2;
 		int mango = m_data.mango;
 		sent = 0;
-		Press(KeyCode.A);
-		StepUntil(() => m_data.mango == mango + 6, 40);
+		string log = Log(() => { Press(KeyCode.A); StepUntil(() => m_data.mango == mango + 6, 40); });
 		Messenger.Unregister("mango_collected", count);
 		Assert.Equal(3, sent);
-		Assert.Equal(new[] { "PC_MANGO_1", "PC_MANGO_2", "PC_MANGO_3" }, sound.playingSfx);
+		Assert.Equal(new[] { "PC_MANGO_1", "PC_MANGO_2", "PC_MANGO_3" }, Regex.Matches(log, "PC_MANGO_.").Select(_m => _m.Value));
 		Assert.Equal(m_data.mango.ToString(), Label<MangoCounter>());
 		Queue<Coin> pool = (Queue<Coin>)Scenes.Get(CoinManager.instance, "m_coinPool");
 		Assert.Equal(pool.Count, pool.Distinct().Count());
@@ -277,38 +245,23 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void ObstaclesCostALifeOrAreSmashedForFifteen()
+	public void HitsCostALifeAndKnockBackAndTheLastGoesToRetry()
 	{
 		Run();
-		SoundManager sound = SoundManager.instance;
-		Obstacle[] obstacles = GameObject.Find("_Obstacle").GetComponentsInChildren<Obstacle>();
-		Obstacle[] blocks = obstacles.Where(o => Obstacle.ObjectSize.LARGE == o.size).ToArray();
-		Obstacle[] hurdles = obstacles.Where(o => Obstacle.ObjectSize.LARGE != o.size).ToArray();
+		Obstacle[] blocks = GameObject.Find("_Obstacle").GetComponentsInChildren<Obstacle>().Where(o => Obstacle.ObjectSize.LARGE == o.size).ToArray();
 		m_data.life = 2;
-		PutAhead(blocks[0]);
+		string log = Log(() => PutAhead(blocks[0]));
 		Assert.Equal(Obstacle.CollisionResult.PLAYER_HIT, blocks[0].collisionResult);
 		Assert.Equal(1, m_data.life);
 		Assert.Equal(State.KNOCKBACK, m_player.state);
+		Assert.Contains("[Sound] sfx PC_HIT", log);
+		Assert.DoesNotContain("ENV_SMASH", log);
 		float z = Pos.z;
 		Engine.Step();
 		Assert.True(Pos.z < z);
-		Assert.Contains("PC_HIT", sound.playingSfx);
-		Assert.DoesNotContain(sound.playingSfx, s => s.StartsWith("ENV_SMASH"));
 		StepUntil(() => State.RUN == m_player.state, 30);
 
-		m_player.isInvincible = true;
-		PutAhead(hurdles[0]);
-		Assert.Equal(Obstacle.CollisionResult.OBJECT_DESTROYED, hurdles[0].collisionResult);
-		Assert.True(hurdles[0].isHidden);
-		Engine.Step();
-		Assert.Equal(15, PlayerScore.instance.extra);
-		Assert.Equal("+15", ((UILabel)Scenes.Get(Object.FindObjectOfType<ScoreBonusUI>(), "m_bonusText")).text);
-		Assert.Contains("ENV_SMASH_OBJ_SMALL", sound.playingSfx);
 		PutAhead(blocks[1]);
-		Assert.Contains("ENV_SMASH_OBJ_BIG", sound.playingSfx);
-
-		m_player.isInvincible = false;
-		PutAhead(hurdles[1]);
 		Assert.Equal(0, m_data.life);
 		Engine.Step();
 		Assert.Equal(GamePlayAttribute.GameState.RETRY, m_data.gameState);

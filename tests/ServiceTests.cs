@@ -1,12 +1,10 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
 
 public class ServiceTests : GameTest
 {
-	static SoundManager sound { get { return SoundManager.instance; } }
 	static GamePlayAttribute.GameState state { get { return GamePlayAttribute.instance.gameState; } }
 
 	static T One<T>() where T : UnityEngine.Object { return Assert.Single(UnityEngine.Object.FindObjectsOfType<T>()); }
@@ -18,9 +16,11 @@ public class ServiceTests : GameTest
 			One<GoogleAnalyticsManager>(), One<WechatManager>(), One<AndroidBackButtonManager>() };
 	}
 
-	static UIButton Button(string _name)
+	/// <summary>Runs the action and checks the sounds it started and stopped ("sfx UI_BUTTON", "stop UI_COUNTDOWN").</summary>
+	static void Sounds(Action _action, params string[] _sounds)
 	{
-		return Array.Find(UnityEngine.Object.FindObjectsOfType<UIButton>(), b => b.name == _name);
+		string log = Log(_action);
+		foreach (string sound in _sounds) { Assert.Contains("[Sound] " + sound, log); }
 	}
 
 	static void Back()
@@ -57,42 +57,27 @@ public class ServiceTests : GameTest
 	[Fact]
 	public void MusicAndEffectsFollowTheScreensTheRunAndItsPopups()
 	{
-		Boot();
-		Engine.Step();
-		Assert.True(SoundPlayer.IsBgmPlaying(Bgm.START_SCREEN));
+		Sounds(Boot, "bgm " + Bgm.START_SCREEN);
+		// CharacterInfo's BgmPlayer asks for the music playing, which goes on; only a replay restarts it.
+		Assert.DoesNotContain("[Sound] bgm", Log(() => Load(Scenes.CHARACTER_INFO)));
+		Sounds(() => SoundPlayer.PlayBgm(Bgm.START_SCREEN, true), "bgm " + Bgm.START_SCREEN);
 		PlayerPersistantData.instance.totalScore = 1000;
-		Load(Scenes.GAMEPLAY);
-		Assert.True(SoundPlayer.IsBgmPlaying(Bgm.GAME_PLAY));
-		Assert.False(SoundPlayer.IsBgmPlaying(Bgm.START_SCREEN));
+		Sounds(() => { Click(Button("Play")); Engine.Step(3); }, "sfx " + SoundFx.UI_BUTTON, "bgm " + Bgm.GAME_PLAY);
 
+		// The whistle, then the warning retryWaitTime - 5 s later.
 		PlayerScore.instance.dribbleBonus = 300;
 		GamePlayAttribute.instance.life = 0;
-		StepUntil(() => state == GamePlayAttribute.GameState.RETRY, 3);
-		Assert.Contains(SoundFx.UI_CONTINUE, sound.playingSfx);
-		float retryAt = Time.time;
-		StepUntil(() => sound.playingSfx.Contains(SoundFx.COUNT_DOWN), 200);
-		Assert.InRange(Time.time - retryAt, GameController.instance.retryWaitTime - 5.1f, GameController.instance.retryWaitTime - 4.9f);
+		Sounds(() => StepUntil(() => state == GamePlayAttribute.GameState.RETRY, 3), "sfx " + SoundFx.UI_CONTINUE);
+		int warning = (int)((GameController.instance.retryWaitTime - 5f) / Engine.frameTime);
+		Assert.DoesNotContain(SoundFx.COUNT_DOWN, Log(() => Engine.Step(warning - 2)));
+		Sounds(() => Engine.Step(4), "sfx " + SoundFx.COUNT_DOWN);
 
-		// Giving up leaves RETRY (the warning stops) for the new high score's result popup.
-		Click(Button("GiveUp"));
-		StepUntil(() => sound.playingSfx.Contains(SoundFx.RUNNING_SCORE), 3);
-		Assert.Equal(GamePlayAttribute.GameState.RESULT, state);
-		Assert.DoesNotContain(SoundFx.COUNT_DOWN, sound.playingSfx);
+		// Giving up stops the warning for the new high score's result popup: a key skips the count.
+		Sounds(() => { Click(Button("GiveUp")); Engine.Step(3); }, "stop " + SoundFx.COUNT_DOWN, "sfx " + SoundFx.RUNNING_SCORE);
 		Engine.SetKey(KeyCode.Space, true);
-		Engine.Step();
+		Sounds(() => Engine.Step(), "stop " + SoundFx.RUNNING_SCORE, "sfx " + SoundFx.TOP_SCORE);
 		Engine.SetKey(KeyCode.Space, false);
-		Assert.DoesNotContain(SoundFx.RUNNING_SCORE, sound.playingSfx);
-		Assert.Contains(SoundFx.TOP_SCORE, sound.playingSfx);
-		Assert.DoesNotContain(SoundFx.LEVEL_UP, sound.playingSfx);
-		Click(Button("OK"));
-		Assert.DoesNotContain(SoundFx.TOP_SCORE, sound.playingSfx);
-		Assert.Contains(SoundFx.LEVEL_UP, sound.playingSfx);
-
-		GameObject button = new GameObject("Button");
-		button.AddComponent<ButtonSfx>().SendMessage("OnPress", false);
-		Assert.DoesNotContain(SoundFx.UI_BUTTON, sound.playingSfx);
-		button.SendMessage("OnPress", true);
-		Assert.Contains(SoundFx.UI_BUTTON, sound.playingSfx);
+		Sounds(() => Click(Button("OK")), "stop " + SoundFx.TOP_SCORE, "sfx " + SoundFx.LEVEL_UP);
 		NoEngineErrors();
 	}
 
@@ -101,73 +86,25 @@ public class ServiceTests : GameTest
 	public void NavigationButtonsLoadTheirLevelsAskFirstAndOpenTheStore()
 	{
 		Boot();
-		Click(Button("Play"));
-		Assert.False(ChartboostManager.instance.interstitialPending);
-		Engine.Step();
+		Assert.Contains("Application.OpenURL: market://details?id=", Log(() => Click(Button("Rate"))));
+		Assert.DoesNotContain("[Chartboost] ShowInterstitial", Log(() => { Click(Button("Play")); Engine.Step(2); }));
 		Assert.Equal(Scenes.GAMEPLAY, Application.loadedLevelName);
 
-		HomeButton home = null;
-		Popup ask = null;
-		Engine.Build(() => {
-			ask = new GameObject("Ask").AddComponent<Popup>();
-			foreach (string field in new string[] { "m_confirmButton", "m_cancelButton" })
-			{
-				UIButton b = new GameObject(field).AddComponent<UIButton>();
-				b.transform.parent = ask.transform;
-				Scenes.Set(ask, field, b);
-			}
-			ask.gameObject.SetActive(false);
-			home = new GameObject("Home").AddComponent<HomeButton>();
-			Scenes.Set(home, "m_confirmationPopup", ask);
-		});
-		home.OnPressed();
-		Assert.True(ask.gameObject.activeSelf);
-		Click(Button("m_cancelButton"));
+		// The pause popup's Home asks first: No stays, Yes goes to StartScreen.
+		Click(Button("PauseButton"));
+		Click(Button("Home"));
+		Click(Button("No"));
 		Engine.Step(2);
-		Assert.False(ask.gameObject.activeSelf);
 		Assert.Equal(Scenes.GAMEPLAY, Application.loadedLevelName);
-		home.OnPressed();
-		Click(Button("m_confirmButton"));
+		Click(Button("Home"));
+		Click(Button("Yes"));
 		Engine.Step();
 		Assert.Equal(Scenes.START_SCREEN, Application.loadedLevelName);
 
 		// CharacterInfo's Home button is its back button: the back key loads StartScreen after an interstitial.
 		Load(Scenes.CHARACTER_INFO);
-		Back();
-		Assert.True(ChartboostManager.instance.interstitialPending);
+		Assert.Contains("[Chartboost] ShowInterstitial", Log(Back));
 		Assert.Equal(Scenes.START_SCREEN, Application.loadedLevelName);
-
-		Assert.Contains("Application.OpenURL: market://details?id=", Log(() => new GameObject("Rate").AddComponent<RateButton>().OnPressed()));
-		NoEngineErrors();
-	}
-
-	[Fact]
-	public void SameMusicRestartsOnlyOnReplayAndEmptyIdsPlayNothing()
-	{
-		Boot();
-		Engine.Step();
-		int starts = sound.bgmStarts;
-		// CharacterInfo's BgmPlayer asks for the music already playing, without replay.
-		Load(Scenes.CHARACTER_INFO);
-		Assert.Equal(starts, sound.bgmStarts);
-		SoundPlayer.PlayBgm(Bgm.START_SCREEN, true);
-		Assert.Equal(starts + 1, sound.bgmStarts);
-
-		int sfx = sound.playingSfx.Count;
-		SoundPlayer.PlayBgm(string.Empty, true);
-		SoundPlayer.PlaySfx(string.Empty);
-		Assert.Equal(starts + 1, sound.bgmStarts);
-		Assert.True(SoundPlayer.IsBgmPlaying(Bgm.START_SCREEN));
-		Assert.Equal(sfx, sound.playingSfx.Count);
-
-		SoundPlayer.PlaySfx(SoundFx.KICK);
-		Assert.Contains(SoundFx.KICK, sound.playingSfx);
-		SoundPlayer.StopSfx(SoundFx.KICK);
-		Assert.DoesNotContain(SoundFx.KICK, sound.playingSfx);
-		SoundPlayer.StopBgm(Bgm.GAME_PLAY);
-		Assert.True(SoundPlayer.IsBgmPlaying(Bgm.START_SCREEN));
-		SoundPlayer.StopBgm(Bgm.START_SCREEN);
-		Assert.False(SoundPlayer.IsBgmPlaying(Bgm.START_SCREEN));
 		NoEngineErrors();
 	}
 

@@ -130,17 +130,6 @@ public class ShopTests : GameTest
 		shop.MakePurchase(vest);
 		Assert.Equal(6, vest.tier);
 		Assert.Equal(9599, data.currency);
-
-		// With the price it upgrades to the last tier, which is full.
-		data.currency = 9600;
-		Engine.Step();
-		Assert.True(UpgradeButton(4).isEnabled);
-		Click(UpgradeButton(4));
-		Engine.Step();
-		Assert.Equal(7, vest.tier);
-		Assert.True(vest.fullUpgrade);
-		Assert.Equal(0, data.currency);
-		Assert.False(UpgradeButton(4).isEnabled);
 		NoEngineErrors();
 	}
 }

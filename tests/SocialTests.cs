@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Facebook;
 using Parse;
 using UnityEngine;
@@ -11,12 +10,11 @@ using Xunit;
 using ZenvaVio;
 
 /// <summary>
-/// Facebook, the Parse leaderboard, sharing, Game Center and the friends' kick-off balls, through
-/// SocialManager as SytemInit makes it. Parse answers off the main thread and Loom hands it back.
+/// Facebook, the Parse leaderboard, sharing, Game Center and the friends' kick-off balls, through the
+/// scenes' buttons and SocialManager as SytemInit makes it. Parse answers off the main thread and Loom hands it back.
 /// </summary>
 public class SocialTests : GameTest, IDisposable
 {
-	static readonly Color s_playerColor = new Color(1f, 0f, 0f, 1f);
 	readonly string m_pics = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"))).FullName;
 
 	void IDisposable.Dispose()
@@ -52,10 +50,16 @@ public class SocialTests : GameTest, IDisposable
 		Row(_id, _name, _score, Pic(_id));
 	}
 
-	void Login()
+	/// <summary>The Facebook user who logs in.</summary>
+	void Me()
 	{
 		FB.AddUser("me", "Max", Pic("me"));
 		FB.loginAs = "me";
+	}
+
+	void Login()
+	{
+		Me();
 		bool ok = false;
 		SocialManager.instance.ConnectFB(r => ok = r);
 		Assert.True(ok);
@@ -82,88 +86,14 @@ public class SocialTests : GameTest, IDisposable
 		PlayerPersistantData.instance.socialData.Load();
 	}
 
-	/// <summary>A new object under _parent (a prefab's child when _parent is a prefab).</summary>
-	static T Child<T>(Transform _parent, string _name) where T : Component
-	{
-		GameObject go = new GameObject(_name);
-		go.transform.parent = _parent;
-		return go.AddComponent<T>();
-	}
-
-	static UIButton Wire(Component _at, MonoBehaviour _target, string _method = "OnPressed")
-	{
-		UIButton button = _at.gameObject.AddComponent<UIButton>();
-		button.onClick.Add(new EventDelegate(_target, _method));
-		return button;
-	}
-
-	static string TexName(UITexture _texture)
-	{
-		return null == _texture.mainTexture ? "-" : Path.GetFileName(_texture.mainTexture.name);
-	}
-
-	/// <summary>A button whose first child is its checkmark, as SNSSettings expects.</summary>
-	static UIButton CheckButton(Transform _parent, string _name, SNSSettings _settings, string _method)
-	{
-		UIButton button = Wire(Child<UIWidget>(_parent, _name), _settings, _method);
-		Child<UISprite>(button.transform, "Check");
-		return button;
-	}
-
 	static bool Checked(UIButton _button)
 	{
 		return _button.transform.GetChild(0).GetComponent<UISprite>().enabled;
 	}
 
-	static SNSSettings Settings(out UIButton _facebook, out UIButton _gameCenter)
+	static string TexName(UITexture _texture)
 	{
-		SNSSettings settings = null;
-		UIButton fb = null, gc = null;
-		Engine.Build(() =>
-		{
-			settings = new GameObject("SNSSettings").AddComponent<SNSSettings>();
-			fb = CheckButton(settings.transform, "Facebook", settings, "OnFacebookButtonPressed");
-			gc = CheckButton(settings.transform, "GameCenter", settings, "OnGameCenterButtonPressed");
-			Scenes.Set(settings, "m_facebookButton", fb, "m_gameCenterButton", gc);
-		});
-		_facebook = fb;
-		_gameCenter = gc;
-		return settings;
-	}
-
-	static Popup PopupPrefab(string _name)
-	{
-		Popup popup = Engine.Prefab(_name).AddComponent<Popup>();
-		return Scenes.Set(popup, "m_cancelButton", Child<UIButton>(popup.transform, "Close"));
-	}
-
-	/// <summary>ShareButton, ShareRewardButton and SNSButton on one screen; the share popup shares with friends.</summary>
-	static UIButton[] ShareScreen(out ShareRewardButton _reward)
-	{
-		Popup share = PopupPrefab("SharePopup");
-		share.gameObject.AddComponent<UIPanel>();
-		Scenes.Set(share.gameObject.AddComponent<ShareSNS>(), "m_rewardPopupPrefab", PopupPrefab("ShareReward"),
-			"m_messageType", Enum.Parse(typeof(ShareSNS).GetNestedType("MessageType", BindingFlags.NonPublic), "SHARE_FRIEND"));
-		Popup sns = PopupPrefab("SNSPopup");
-		UIButton[] buttons = new UIButton[3];
-		ShareRewardButton reward = null;
-		Engine.Build(() =>
-		{
-			Transform ui = new GameObject("UI").transform;
-			ShareButton button = Scenes.Set(Child<ShareButton>(ui, "Share"), "m_sharePopupPrefab", share);
-			buttons[0] = Wire(button, button);
-			reward = Child<ShareRewardButton>(ui, "ShareReward");
-			Transform t = reward.transform;
-			UILabel label = Child<UILabel>(t, "RewardLabel");
-			label.gameObject.AddComponent<UILocalize>().key = "LBL_SHARE_REWARD";
-			Scenes.Set(reward, "m_localize", label.GetComponent<UILocalize>(), "m_shareLabel", Child<UILabel>(t, "Label"),
-				"m_shareRewardLabel", label, "m_shareRewardIcon", Child<UISprite>(t, "Icon"), "m_sharePopupPrefab", share);
-			buttons[1] = Wire(reward, reward);
-			SNSButton snsButton = Scenes.Set(Child<SNSButton>(ui, "SNS"), "m_popupPrefab", sns);
-			buttons[2] = Wire(snsButton, snsButton);
-		});
-		_reward = reward;
-		return buttons;
+		return null == _texture.mainTexture ? "-" : Path.GetFileName(_texture.mainTexture.name);
 	}
 
 	/// <summary>Presses a share button and runs the frame in which the share sheet opens; returns what it was given.</summary>
@@ -184,28 +114,28 @@ public class SocialTests : GameTest, IDisposable
 	}
 
 	/// <summary>Each row: rank, name, score, medal, picture; * marks the local player.</summary>
-	static string Rows(UIGrid _grid)
+	static string Rows()
 	{
-		return string.Join("|", _grid.GetComponentsInChildren<LeaderboardItem>().Select(i =>
+		return string.Join("|", UnityEngine.Object.FindObjectOfType<LeaderboardView>().GetComponentsInChildren<LeaderboardItem>().Select(i =>
 		{
 			UISprite medal = Field<UISprite>(i, "m_medal");
 			return Field<UILabel>(i, "m_index").text + " " + Field<UILabel>(i, "m_name").text + " " + Field<UILabel>(i, "m_score").text
 				+ " " + (medal.enabled ? medal.spriteName.Substring(17) : "-") + " " + TexName(Field<UITexture>(i, "m_picture"))
-				+ (Field<UISprite>(i, "m_colorBg").color == s_playerColor ? "*" : "");
+				+ (Field<UISprite>(i, "m_colorBg").color == new Color(1f, 0.8f, 0f, 1f) ? "*" : "");
 		}));
 	}
 #endregion
 
 	[Fact]
-	public void SNSSettingsConnectsFacebookStoresAndUploadsTheProfileThenDisconnects()
+	public void SettingsConnectsFacebookStoresAndUploadsTheProfileThenDisconnects()
 	{
 		Boot();
 		PlayerPersistantData.instance.highScore = 120;
-		FB.AddUser("me", "Ann", Pic("me"));
-		FB.loginAs = "me";
-		UIButton fb, gc;
-		Settings(out fb, out gc);
+		Me();
+		Click(Button("Settings"));
 		Engine.Step();
+		UIButton fb = Button("Facebook");
+		GameObject popup = fb.transform.parent.gameObject;
 		Assert.False(Checked(fb));
 
 		Click(fb);
@@ -213,11 +143,11 @@ public class SocialTests : GameTest, IDisposable
 		Assert.True(Checked(fb));
 		Assert.True(fb.isEnabled);
 		PlayerInfo player = PlayerPersistantData.instance.socialData.player;
-		Assert.Equal(new[] { HashUtils.GetHashString("me"), "Ann", Pic("me") }, new[] { player.FBID, player.Name, player.PictureURL });
+		Assert.Equal(new[] { HashUtils.GetHashString("me"), "Max", Pic("me") }, new[] { player.FBID, player.Name, player.PictureURL });
 		Assert.Equal(player.FBID, PlayerPrefs.GetString("player.fbid"));
 		PlayerInfo row = null;
 		Deliver(() => null != (row = ServerRow("me")));
-		Assert.Equal(new object[] { "Ann", 120, Pic("me") }, new object[] { row.Name, row.Score, row.PictureURL });
+		Assert.Equal(new object[] { "Max", 120, Pic("me") }, new object[] { row.Name, row.Score, row.PictureURL });
 
 		Click(fb);
 		Assert.False(FB.IsLoggedIn);
@@ -225,6 +155,10 @@ public class SocialTests : GameTest, IDisposable
 		Assert.Null(PlayerPersistantData.instance.socialData.player);
 		Assert.False(SocialManager.instance.HasAuthorizedFB());
 		Assert.Equal("", PlayerPrefs.GetString("player.fbid"));
+
+		Click(Button("Close"));
+		Engine.Step();
+		Assert.True(popup == null);
 		NoEngineErrors();
 	}
 
@@ -233,9 +167,10 @@ public class SocialTests : GameTest, IDisposable
 	{
 		Boot();
 		PlayerPersistantData.SocialData data = PlayerPersistantData.instance.socialData;
-		UIButton fb, gc;
-		SNSSettings settings = Settings(out fb, out gc);
+		Click(Button("Settings"));
 		Engine.Step();
+		SNSSettings settings = UnityEngine.Object.FindObjectOfType<SNSSettings>();
+		UIButton gc = Field<UIButton>(settings, "m_gameCenterButton");
 		for (int i = 3; i > 0; i--)
 		{
 			Assert.False(data.HasMissedOutGameCenterForever());
@@ -261,37 +196,20 @@ public class SocialTests : GameTest, IDisposable
 	public void LeaderboardConnectsThenListsEachPlayerOnceByScoreWithRanksMedalsAndPictures()
 	{
 		Boot();
+		Engine.Step();
+		Assert.Equal("01. Me 0 gold -*", Rows());
 		PlayerPersistantData.instance.highScore = 150;
 		Friend("a", "Ann", 100);
 		Friend("b", "Bob", 300);
 		Friend("c", "Cid", 200);
 		Row("b", "Bob", 300, Pic("b"));
-		FB.AddUser("me", "Max", Pic("me"));
-		FB.loginAs = "me";
-		LeaderboardItem item = Engine.Prefab("LeaderboardItem").AddComponent<LeaderboardItem>();
-		Transform t = item.transform;
-		Scenes.Set(item, "m_name", Child<UILabel>(t, "Name"), "m_index", Child<UILabel>(t, "Index"), "m_medal", Child<UISprite>(t, "Medal"),
-			"m_score", Child<UILabel>(t, "Score"), "m_picture", Child<UITexture>(t, "Picture"), "m_colorBg", Child<UISprite>(t, "Bg"),
-			"m_normalColor", Color.white, "m_playerColor", s_playerColor);
-		UIGrid grid = null;
-		UIWidget panel = null;
-		UIButton connect = null;
-		Engine.Build(() =>
-		{
-			LeaderboardView view = new GameObject("Leaderboard").AddComponent<LeaderboardView>();
-			UIScrollView scroll = Child<UIScrollView>(view.transform, "ScrollView");
-			grid = Child<UIGrid>(scroll.transform, "Grid");
-			grid.cellHeight = 100f;
-			panel = Child<UIWidget>(view.transform, "ConnectPanel");
-			connect = Wire(Child<UIWidget>(panel.transform, "Connect"), view, "OnFBConnectButton");
-			Scenes.Set(view, "m_itemPrefab", item, "m_itemRoot", grid, "m_scrollViewPanel", scroll, "m_connectPanel", panel, "m_connectButton", connect);
-		});
-		Engine.Step(2);
-		Assert.Equal("01. Me 150 gold -*", Rows(grid));
+		Me();
+		UIButton connect = Button("Connect");
+		GameObject panel = connect.transform.parent.gameObject;
 
 		Click(connect);
 		string expected = "01. Bob 300 gold b|02. Cid 200 silver c|03. Max 150 bronze me*|04. Ann 100 - a";
-		Deliver(() => Rows(grid) == expected);
+		Deliver(() => Rows() == expected);
 		Assert.True(panel == null);
 		NoEngineErrors();
 	}
@@ -350,15 +268,14 @@ public class SocialTests : GameTest, IDisposable
 		Boot();
 		PlayerPersistantData data = PlayerPersistantData.instance;
 		data.highScore = 1234;
-		ShareRewardButton reward;
-		UIButton[] buttons = ShareScreen(out reward);
-		Engine.Step();
+		Load(Scenes.CHARACTER_INFO);
+		ShareRewardButton reward = UnityEngine.Object.FindObjectOfType<ShareRewardButton>();
 		UILabel rewardLabel = Field<UILabel>(reward, "m_shareRewardLabel");
 		Assert.Equal("Share and get 500 mangoes", rewardLabel.text);
 		Assert.True(rewardLabel.gameObject.activeSelf);
 
 		ShareSNS sheet;
-		string message = OpenShare(buttons[0], out sheet);
+		string message = OpenShare(Button("Share"), out sheet);
 		string[] texts = { "", "_2", "_3", "_4", "_5" };
 		Assert.Contains(message, texts.Select(k => string.Format(Localization.instance.Get("MSG_SNS_SHARE_FRIEND" + k), 1234, "http://short.example/game2014")));
 		Assert.True(data.socialData.didShareSNS);
@@ -366,21 +283,16 @@ public class SocialTests : GameTest, IDisposable
 		Assert.False(data.socialData.didShareSNS);
 		Assert.True(sheet == null);
 
-		OpenShare(buttons[1], out sheet);
+		OpenShare(Button("ShareReward"), out sheet);
 		Assert.Equal(500, Answer(true));
 		Assert.Equal(500, PlayerPrefs.GetInt("mango"));
 		Assert.False(PlayerPrefUtils.GetBool("did_share_sns", true));
 		Assert.True(sheet == null);
 		Assert.False(rewardLabel.gameObject.activeSelf);
 		Assert.True(Field<UILabel>(reward, "m_shareLabel").gameObject.activeSelf);
-		GameObject popup = GameObject.Find("ShareReward(Clone)");
-		Click(popup.transform.GetChild(0).GetComponent<UIButton>());
-		Engine.Step();
-		Assert.True(popup == null);
-
-		Click(buttons[2]);
-		popup = GameObject.Find("SNSPopup(Clone)");
-		Click(popup.transform.GetChild(0).GetComponent<UIButton>());
+		UIButton ok = Button("OK");
+		GameObject popup = ok.transform.parent.gameObject;
+		Click(ok);
 		Engine.Step();
 		Assert.True(popup == null);
 		NoEngineErrors();
@@ -390,8 +302,8 @@ public class SocialTests : GameTest, IDisposable
 	public void FriendShareRewardIsPaidAtMostOncePerFourHours()
 	{
 		Boot();
-		ShareRewardButton reward;
-		UIButton share = ShareScreen(out reward)[0];
+		Load(Scenes.CHARACTER_INFO);
+		UIButton share = Button("Share");
 		ShareSNS sheet;
 		int[] paid = new int[4];
 		for (int i = 0; i < paid.Length; i++)

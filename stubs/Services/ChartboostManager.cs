@@ -4,11 +4,6 @@ using ZenvaVio;
 
 public class ChartboostManager : SingletonBehaviour<ChartboostManager>
 {
-	/// <summary>
-	/// True from ShowInterstitial until DoNotShowInterstitial.
-	/// </summary>
-	public bool interstitialPending { get; private set; }
-
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -16,13 +11,11 @@ public class ChartboostManager : SingletonBehaviour<ChartboostManager>
 
 	public void ShowInterstitial()
 	{
-		interstitialPending = true;
 		Debug.Log("[Chartboost] ShowInterstitial");
 	}
 
 	public void DoNotShowInterstitial()
 	{
-		interstitialPending = false;
 		Debug.Log("[Chartboost] DoNotShowInterstitial");
 	}
 }

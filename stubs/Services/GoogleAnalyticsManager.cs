@@ -4,8 +4,6 @@ using ZenvaVio;
 
 public class GoogleAnalyticsManager : SingletonBehaviour<GoogleAnalyticsManager>
 {
-	public string lastEvent { get; private set; }
-
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -13,7 +11,6 @@ public class GoogleAnalyticsManager : SingletonBehaviour<GoogleAnalyticsManager>
 
 	public void SendEvent(string _category, string _action, string _label, long _value)
 	{
-		lastEvent = _category + "/" + _action + "/" + _label + "/" + _value;
-		Debug.Log("[GoogleAnalytics] " + lastEvent);
+		Debug.Log("[GoogleAnalytics] " + _category + "/" + _action + "/" + _label + "/" + _value);
 	}
 }

@@ -30,7 +30,8 @@ namespace UnityEngine {
 		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
 		public static void LoadLevel(string name) { Engine.LoadLevel(name, false); }
 		public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, true); }
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+		// The device opens the URL: shown whatever the log setting.
+		public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
 	}
 
 	public static class Debug {
