@@ -202,9 +202,17 @@ public class ItemTests : GameTest
 		Assert.Contains("[Sound] sfx ENV_SMASH_OBJ_" + (Obstacle.ObjectSize.LARGE == hit.size ? "BIG" : "SMALL"), log);
 		Engine.Step();
 		Assert.Equal(15, PlayerScore.instance.extra);
-		Assert.Equal("+15", Field<UILabel>(Object.FindObjectOfType<ScoreBonusUI>(), "m_bonusText").text);
+		ScoreBonusUI bonus = Object.FindObjectOfType<ScoreBonusUI>();
+		Assert.Equal("+15", Field<UILabel>(bonus, "m_bonusText").text);
 		WaitForStop();
 		Assert.False(player.isInvincible);
+		// Once its time is up the bonus slides out, and the next one shows again.
+		StepUntil(() => 0f == bonus.GetComponent<Timer>().counter, 200);
+		Engine.Step();
+		PlayerScore.instance.extra += 15;
+		Engine.Step();
+		Assert.True(bonus.gameObject.activeInHierarchy);
+		Assert.Equal("+15", Field<UILabel>(bonus, "m_bonusText").text);
 		NoEngineErrors();
 	}
 }
