@@ -11,9 +11,9 @@ using UnityEngine.Host;
 /// Parse stand-ins, loads the boot scene and runs 30 frames a second. Keys: A/D/W/S move, P pause,
 /// Enter presses the open popup's confirm button (or Play), Esc the back key, Tab prints the screen
 /// and a digit presses that button of its list, Y/N answer the share sheet, F sends the app to the
-/// background and back, Q quits. Piped input is read one character a frame without waiting (any other character
-/// is an idle frame); an Enter typed while a scene boots or loads waits for it. --frames N stops
-/// after N frames, --log shows the engine's log.
+/// background and back, Q quits. Piped input is read one character a frame without waiting (any
+/// other character is an idle frame); an Enter typed while a scene boots or loads waits for it.
+/// --frames N stops after N frames, --log shows the engine's log.
 /// </summary>
 public static class Program
 {
