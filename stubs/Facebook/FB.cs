@@ -121,7 +121,7 @@ namespace Facebook
 					{
 					case "id": me["id"] = s_userId; break;
 					case "name": me["name"] = user[0]; break;
-					case "picture": me["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", user[1] }, { "is_silhouette", false } } } }; break;
+					case "picture": me["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", user[1] } } } }; break;
 					default: return new FBResult(string.Empty, "Unknown field: " + field);
 					}
 				}
