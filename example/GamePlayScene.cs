@@ -139,10 +139,7 @@ public static partial class Scenes
 		start.m_obstacles[0].m_movingParentIndex = 0;
 		Transform mover = Add<MovingObject>("Mover", start.transform, "m_velocity", new Vector3(0f, 0f, -2f)).transform;
 		mover.localPosition = new Vector3(0f, 0f, 30f);
-		for (int i = 0; i < 3; i++)
-		{
-			Add<CoinIndex>("RidingCoin" + i, mover, "m_config", start, "m_lane", 4, "m_row", 16 + i, "m_jumpLoc", 0, "m_jumpIndex", i);
-		}
+		Coins(start, mover, Row(4, 16, 3, 0));
 		ObjectConfiguration[] configs = {
 			Config("CoinsAndBlock", heights, 30f, Row(2, 0, 8, 0), Place(block, 2, 24f)),
 			Config("SideBlocks", heights, 30f, Row(2, 2, 10, 0), Place(block, 1, 12f), Place(block, 3, 12f)),
@@ -177,11 +174,19 @@ public static partial class Scenes
 		GameObject patch = Node("Floor", t);
 		Add<BoxCollider>(patch, "center", new Vector3(0f, -0.05f, _length * 0.5f), "size", new Vector3(10f, 0.1f, _length)).enabled = false;
 		patch.AddComponent<FloorPatch>();
+		Coins(config, t, _coins);
+		return config;
+	}
+
+	/// <summary>
+	/// The coins of a Row, under _parent: the stretch, or a moving parent they ride on.
+	/// </summary>
+	static void Coins(ObjectConfiguration _config, Transform _parent, int[] _coins)
+	{
 		for (int i = 0; i < _coins[2]; i++)
 		{
-			Add<CoinIndex>("Coin" + i, t, "m_config", config, "m_lane", _coins[0], "m_row", _coins[1] + i, "m_jumpLoc", _coins[3], "m_jumpIndex", i);
+			Add<CoinIndex>("Coin" + i, _parent, "m_config", _config, "m_lane", _coins[0], "m_row", _coins[1] + i, "m_jumpLoc", _coins[3], "m_jumpIndex", i);
 		}
-		return config;
 	}
 #endregion
 

@@ -182,16 +182,34 @@ public static class Program
 		{
 			if (line.StartsWith("#") || 0 == line.Trim().Length) { continue; }
 			string[] fields = line.Split('\t');
-			Facebook.FB.AddUser(fields[0], fields[1], picture);
 			if (null == Facebook.FB.loginAs)
 			{
+				Facebook.FB.AddUser(fields[0], fields[1], picture);
 				Facebook.FB.loginAs = fields[0];
-				continue;
 			}
-			Facebook.FB.AddFriendship(Facebook.FB.loginAs, fields[0]);
-			PlayerInfo row = new PlayerInfo { FBID = HashUtils.GetHashString(fields[0]), Name = fields[1], Score = int.Parse(fields[2]), PictureURL = picture };
-			row.SaveAsync().Wait();
+			else
+			{
+				AddFriend(Facebook.FB.loginAs, fields[0], fields[1], int.Parse(fields[2]), picture);
+			}
 		}
+	}
+
+	/// <summary>
+	/// A Facebook friend of _of who has played: their high score saved on the server.
+	/// </summary>
+	public static void AddFriend(string _of, string _id, string _name, int _score, string _picture)
+	{
+		Facebook.FB.AddUser(_id, _name, _picture);
+		Facebook.FB.AddFriendship(_of, _id);
+		SaveScore(_id, _name, _score, _picture);
+	}
+
+	/// <summary>
+	/// A player's row on the server, under their hashed Facebook id as the game stores it.
+	/// </summary>
+	public static void SaveScore(string _id, string _name, int _score, string _picture)
+	{
+		new PlayerInfo { FBID = HashUtils.GetHashString(_id), Name = _name, Score = _score, PictureURL = _picture }.SaveAsync().Wait();
 	}
 
 	/// <summary>

@@ -32,11 +32,6 @@ public class SocialTests : GameTest, IDisposable
 		return path;
 	}
 
-	static void Row(string _id, string _name, int _score, string _pic)
-	{
-		new PlayerInfo { FBID = HashUtils.GetHashString(_id), Name = _name, Score = _score, PictureURL = _pic }.SaveAsync().Wait();
-	}
-
 	static PlayerInfo ServerRow(string _id)
 	{
 		return new ParseQuery<PlayerInfo>().WhereEqualTo("fbid", HashUtils.GetHashString(_id)).FindAsync().Result.FirstOrDefault();
@@ -45,9 +40,7 @@ public class SocialTests : GameTest, IDisposable
 	/// <summary>A Facebook friend of "me" who has played: a saved score on the server.</summary>
 	void Friend(string _id, string _name, int _score)
 	{
-		FB.AddUser(_id, _name, Pic(_id));
-		FB.AddFriendship("me", _id);
-		Row(_id, _name, _score, Pic(_id));
+		Program.AddFriend("me", _id, _name, _score, Pic(_id));
 	}
 
 	/// <summary>The Facebook user who logs in.</summary>
@@ -202,7 +195,7 @@ public class SocialTests : GameTest, IDisposable
 		Friend("a", "Ann", 100);
 		Friend("b", "Bob", 300);
 		Friend("c", "Cid", 200);
-		Row("b", "Bob", 300, Pic("b"));
+		Program.SaveScore("b", "Bob", 300, Pic("b"));
 		Me();
 		UIButton connect = Button("Connect");
 		GameObject panel = connect.transform.parent.gameObject;
