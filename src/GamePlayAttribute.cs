@@ -59,6 +59,8 @@ public class GamePlayAttribute : SingletonBehaviour<GamePlayAttribute> {
 			// The event fires even when the new state equals the old one.
 			GameState prev = m_state;
 			m_state = value;
+			// Only PLAY runs a distance: the last frame's step does not carry into another state.
+			stepDistance = 0;
 			Debug.LogWarning("GameState is changing from " + prev + " to " + value);
 			if (onStateChange != null) {
 				onStateChange(prev, value);

@@ -2,16 +2,41 @@ using UnityEngine;
 
 public class MangoCollectingAchievement : AchievementLogic
 {
+    private bool m_wasInit = false; // Control initialize condition.
+
     /// <summary>
-    /// The script subscribes once at Start. Without a CoinManager at that point, coins are never
-    /// counted.
+    /// The script subscribes once per gameplay visit to that scene's CoinManager, like
+    /// ItemAchievement.
     /// </summary>
     private void Start()
+    {
+        Init();
+    }
+
+    void OnLevelWasLoaded(int _scene)
+    {
+        Global.Scene scene = (Global.Scene)_scene;
+        if(Global.Scene.GAMEPLAY == scene || Global.Scene.WATERPARK == scene)
+        {
+            if(!m_wasInit)
+            {
+                Init();
+            }
+        }
+        else
+        {
+            // The scene has been left, need to re-initialize.
+            m_wasInit = false;
+        }
+    }
+
+    private void Init()
     {
         CoinManager coinManager = CoinManager.instance;
         if(null != coinManager)
         {
             coinManager.onPlayerCollectCoin += OnPlayerCollectCoin;
+            m_wasInit = true;
         }
         else
         {

@@ -74,6 +74,30 @@ public class AchievementTests : GameTest
 	}
 
 	[Fact]
+	public void RunningCountsOnlyTheDistanceRunInPlay()
+	{
+		StartRun();
+		// With no steering the run meets an obstacle and waits in RETRY for the continue popup.
+		StepUntil(() => GamePlayAttribute.GameState.RETRY == GamePlayAttribute.instance.gameState, 900);
+		Engine.Step(60);
+		Assert.Equal(PlayerScore.instance.distance / 1000f, Get("RUNNING").progress, 3);
+		NoEngineErrors();
+	}
+
+	[Fact]
+	public void MangoesOfEveryGamePlayVisitCount()
+	{
+		StartRun();
+		StepUntil(() => GamePlayAttribute.instance.mango >= 5, 300);
+		int first = GamePlayAttribute.instance.mango;
+		Load(Scenes.CHARACTER_INFO);
+		Load(Scenes.GAMEPLAY);
+		StepUntil(() => GamePlayAttribute.instance.mango >= 5, 300);
+		Assert.Equal((first + GamePlayAttribute.instance.mango) / 100f, Get("MANGO_COLLECTING").progress, 3);
+		NoEngineErrors();
+	}
+
+	[Fact]
 	public void ProgressFillsTiersInOrderAndOnlyFinishedTiersAreClaimed()
 	{
 		Achievement a = new Achievement();
