@@ -46,9 +46,8 @@ public static partial class Scenes
 		go.tag = Global.PLAYER_TAG;
 		Add<BoxCollider>(go, "center", new Vector3(0f, 1f, 0f), "size", new Vector3(1f, 2f, 0.6f));
 		go.AddComponent<KeyboardInputHandler>();
-		// Swipe thresholds are fractions of the screen width.
-		Add<MouseInputHandler>(go, "m_swipeDistance", 0.05f, "m_maxSwipeDistance", 0.15f);
-		Add<TouchInputHandler>(go, "m_swipeDistance", 0.05f, "m_maxSwipeDistance", 0.15f);
+		go.AddComponent<MouseInputHandler>();
+		go.AddComponent<TouchInputHandler>();
 		Transform root = Node("CameraRoot", go.transform).transform;
 		root.localPosition = new Vector3(0f, 3f, -5f);
 		return Set(player, "m_cameraRoot", root);

@@ -22,7 +22,8 @@ public class AchievementLogic : CustomBehaviour
 
     protected void OnProgressionComplete(Achievement _achievement, Achievement.Tier _tier)
     {
-        if(Achievement.Tier.MAX == _tier)
+        // _tier is the tier just filled; the achievement's own tier reads MAX once all are.
+        if(Achievement.Tier.MAX == _achievement.tier)
         {
             enabled = false;
         }

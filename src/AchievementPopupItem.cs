@@ -240,7 +240,7 @@ public class AchievementPopupItem : CustomBehaviour
         UpdateProgression();
 
         // Remove the callback
-        TweenScale buttonAnimate = gameObject.GetComponent<TweenScale>();
+        TweenScale buttonAnimate = (null != m_claimButton) ? m_claimButton.gameObject.GetComponent<TweenScale>() : null;
         if(null != buttonAnimate)
         {
             // Removing the delegate stops repeated claims from stacking refresh callbacks.

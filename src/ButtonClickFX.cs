@@ -16,7 +16,7 @@ public class ButtonClickFX : MonoBehaviour
 		GameObject _particleGo = Instantiate(m_particlePrefab) as GameObject;
 		_particleGo.transform.localPosition = _pos;
 		_particleGo.transform.localScale = Vector3.one;
-		// Takes one off the mask's raw value to get the layer number.
-		_particleGo.layer = m_effectsLayer - 1;
+		// The mask's single set bit gives the layer number.
+		_particleGo.layer = (int)Mathf.Log(m_effectsLayer, 2);
 	}
 }

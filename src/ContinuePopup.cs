@@ -187,7 +187,10 @@ public class ContinuePopup : GamePlayPopup
 	
 	private void OnFadeInEnd()
 	{
-		SingletonBehaviour<ScreenFader>.instance.onFinishFading -= OnFadeInEnd;
+		if(null != SingletonBehaviour<ScreenFader>.instance)
+		{
+			SingletonBehaviour<ScreenFader>.instance.onFinishFading -= OnFadeInEnd;
+		}
 	}
 
 	void Update()

@@ -75,7 +75,8 @@ public class CountDownUI : GamePlayUI
 
 	private IEnumerator Delay(int _time, float _delay)
 	{
-		yield return new WaitForSeconds(_delay);
+		// A real-time countdown waits out its delay on unscaled time too, as time may be frozen.
+		yield return m_realTime ? StartCoroutine(CoroutineUtils.WaitForRealSeconds(_delay)) : (object)new WaitForSeconds(_delay);
 		CountDown (_time);
 	}
 

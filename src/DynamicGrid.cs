@@ -59,9 +59,8 @@ public class DynamicGrid : UIGrid
 				// Every item takes the grid widget's height.
 				_item.height = _widget.height;
 				
-				// Only index 0 sets the cell size; when the first child is skipped, the old cell
-				// size is kept.
-				if (0 == i)
+				// The first active item sets the cell size.
+				if (1 == m_activeCount)
 				{
 					cellWidth = _item.width;
 					cellHeight = _item.height;

@@ -29,6 +29,10 @@ public class FBLikeAchievement : AchievementLogic
         set 
         { 
             base.achievementData = value;
+            if(null == achievementData)
+            {
+                return;
+            }
             achievementData.hidden = (null == achievementData || Achievement.Tier.MAX == achievementData.tier);
             if(achievementData.hidden)
             {
@@ -52,7 +56,8 @@ public class FBLikeAchievement : AchievementLogic
 
     private void OnDisable()
     {
-        if(null == achievementData)
+        // As OnEnable subscribes; at MAX the handler stays, so the claim after the unlock opens the page.
+        if(null != achievementData && Achievement.Tier.MAX != achievementData.tier)
         {
             achievementData.onClaimed -= OnClaimed;
         }

@@ -23,7 +23,10 @@ public class GamePlayPopup : Popup
 
 	protected virtual void OnDestroy()
 	{
-			
+		if( null != gameData )
+		{
+			gameData.onStateChange -= OnGameStateChange;
+		}
 	}
 
 	protected virtual void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)

@@ -221,8 +221,8 @@ public class ItemManager : LevelObjectManager<ItemManager>
 		if (null != itemBehaviour)
 		{
 			itemBehaviour.EnableEffect(item.data, _player);
-			// The handler is added on every pickup and never removed here, so later pickups of the
-			// same type can run OnItemEffectStop more than once.
+			// Removed first, so later pickups of the same type run OnItemEffectStop once.
+			itemBehaviour.onEffectStop -= OnItemEffectStop;
 			itemBehaviour.onEffectStop += OnItemEffectStop;
 		}
 

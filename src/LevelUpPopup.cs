@@ -26,8 +26,8 @@ public class LevelUpPopup : Popup
 	
 	void OnFinishLocalizeBonus(UILocalize _uiLocalize)
 	{
-		// Player level is read before the level-up is applied, so the new level is level + 1 and
-		// the reward and bonus are looked up at the current level.
+		// The label localizes at Start, after the show callback has run LevelUp, so the level read
+		// is the new one: level + 1 is its 1-based number, and its reward is the one LevelUp paid.
 		PlayerPersistantData playerInfo = ZenvaVio.SingletonBehaviour<PlayerPersistantData>.GetInstanceOrCreate(string.Empty);
 		CharacterLevelDb charaterLevelDb = ZenvaVio.Singleton<CharacterLevelDb>.instance;
 		

@@ -33,9 +33,6 @@ public class LevellingSystem : SingletonBehaviour<LevellingSystem>
         {           
             m_maxLevel = m_levelDb.GetMaxLevel();
         }
-
-        // Only the properties and LevelUp are used, so no per-frame update is needed.
-        this.enabled = false;
     }
 
     void Start()
@@ -47,6 +44,10 @@ public class LevellingSystem : SingletonBehaviour<LevellingSystem>
             // Awake may leave null.
             m_playerScore.levelBonus = m_levelDb.GetLevelBonus(m_playerInfo.level) * 0.01f;
         }
+
+        // Only the properties and LevelUp are used, so no per-frame update is needed. Disabled
+        // here, not in Awake, as a behaviour disabled in Awake never gets its Start.
+        this.enabled = false;
     }
 
     public void LevelUp()

@@ -95,9 +95,7 @@ public class NotificationMessage : GamePlayUI
 
     public void Hide()
     {
-        // This checks the display clip but plays the hide clip, so both clips need to be assigned
-        // together.
-        if (null != m_displayAnimation)
+        if (null != m_hideAnimation)
         {
             animation.Play(m_hideAnimation.name);
         }
@@ -179,7 +177,7 @@ public class NotificationMessage : GamePlayUI
     {
         // Waits for the hide clip to finish so the message doesn't vanish partway through its
         // fade.
-        if ((m_timer.counter == 0f) && (!animation.IsPlaying(m_hideAnimation.name)))
+        if ((m_timer.counter == 0f) && (null == m_hideAnimation || !animation.IsPlaying(m_hideAnimation.name)))
         {
             gameObject.SetActive(false);
         }

@@ -155,8 +155,8 @@ public class ObstacleManager : LevelObjectManager<ObstacleManager>
 			Stash(obs as Obstacle);
 		}
 
-		// Moving objects parented under this manager are destroyed, not pooled.
-		MovingObject[] movingObjects = GetComponentsInChildren<MovingObject>();
+		// Moving objects, parented under the obstacle root, are destroyed, not pooled.
+		MovingObject[] movingObjects = m_objectRoot.GetComponentsInChildren<MovingObject>();
 		foreach (MovingObject movingObject in movingObjects)
 		{
 			Destroy(movingObject.gameObject);

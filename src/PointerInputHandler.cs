@@ -135,9 +135,8 @@ public abstract class PointerInputHandler : InputHandler {
 			Debug.Log(string.Format("[{0}] Pointer Move: {1}", GetType().ToString(), _pos));
 		}
 		
-		// Distance is normalised by screen width, so the thresholds are fractions of the width
-		// compared squared; 20 means 20 widths, which such a ratio cannot reach.
-		float swipeScale = (moveDistVec.sqrMagnitude / (Screen.width * Screen.width));
+		// The swipe thresholds are in pixels, as the minimum move is, and compared squared.
+		float swipeScale = moveDistVec.sqrMagnitude;
 		
 		// A long swipe fires at once; a shorter one fires only after the pointer has been down for
 		// m_maxStationaryTime.
@@ -160,7 +159,7 @@ public abstract class PointerInputHandler : InputHandler {
 
 		// Release fires only when no swipe has fired during the move.
 		if (m_gestureReady[_id]) {
-			float swipeScale = moveDistVec.sqrMagnitude / (Screen.width * Screen.width);
+			float swipeScale = moveDistVec.sqrMagnitude;
 			if (swipeScale >= m_swipeDistanceSqr) {
 				direction = GetSwipeResult(moveDistVec);
 			}			

@@ -77,6 +77,9 @@ public class ScoreBonusUI : GamePlayUI
     
     private void OnPlayerRecieveBonus(int _bonus)
     {
+        // With no tween the expiry deactivates the object, so each bonus shows it again.
+        gameObject.SetActive(true);
+
         // A bonus that arrives while the display is still up adds to the total, and one that
         // arrives after it expires starts a new total; for example, +50 then +30 within the show
         // time displays "+80".

@@ -93,12 +93,13 @@ public class TweenProgressBar : UITweener
         tween.from = fromValue;
         tween.to = toValue;
 
-        // With zero or negative duration the end value is applied at once and the tween is
-        // disabled.
+        // With zero or negative duration the end value is applied at once, the tween is
+        // disabled and it counts as finished.
         if (duration <= 0f)
         {
             tween.Sample( 1f, true);
             tween.enabled = false;
+            tween.OnFinished();
         }
 
         return tween;

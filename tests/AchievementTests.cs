@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
@@ -60,6 +61,10 @@ public class AchievementTests : GameTest
 		Facebook.FB.loginAs = "1";
 		Facebook.FB.Login();
 		PlayerPersistantData.instance.socialData.friends = Enumerable.Range(0, 5).Select(_i => new PlayerInfo()).ToList();
+		// Turned off and on again, the like's logic still opens the page once a claim.
+		FBLikeAchievement logic = Object.FindObjectOfType<FBLikeAchievement>();
+		logic.enabled = false;
+		logic.enabled = true;
 		// A high score of 2000 unlocks the Facebook like: every tier done, gold to claim.
 		PlayerPersistantData.instance.highScore = 2000;
 		Engine.Step(2);
@@ -68,8 +73,12 @@ public class AchievementTests : GameTest
 		Achievement like = Get("FB_LIKE");
 		Assert.False(like.hidden);
 		Assert.Equal(Achievement.Tier.MAX, like.tier);
-		Assert.Equal(500, like.Claim());
+		int claimed = 0;
+		Assert.Single(Regex.Matches(Log(() => claimed = like.Claim()), Regex.Escape("Application.OpenURL: " + SocialManager.FB_PAGE_URL)));
+		Assert.Equal(500, claimed);
 		Assert.False(like.canClaim);
+		// An absent achievement is set without error.
+		logic.achievementData = null;
 		NoEngineErrors();
 	}
 

@@ -66,6 +66,12 @@ public class PopupTests : GameTest
 		Engine.Step(2);
 		Assert.True(player.position.z > z);
 
+		// A delayed count holds time at 0 too, and waits out its delay in real time.
+		countDown.CountDown(3, 0.5f);
+		Engine.Step(100);
+		Assert.Equal(0f, Time.timeScale);
+		StepUntil(() => 1f == Time.timeScale, 10);
+
 		// Losing focus leaves the run alone; regaining it during PLAY pauses.
 		Engine.Send("OnApplicationFocus", false);
 		Assert.Equal(GamePlayAttribute.GameState.PLAY, gameData.gameState);
@@ -115,6 +121,9 @@ public class PopupTests : GameTest
 		Assert.False(player.isInvincible);
 		Assert.True(player.transform.position.z > fell.z);
 
+		// With no screen fader in the scene the continue goes on all the same.
+		Object.Destroy(Object.FindObjectOfType<ScreenFader>().gameObject);
+		Engine.Step();
 		Fall();
 		Assert.Equal("20", Field<UILabel>(popup, "m_buttonLabel").text);
 		Click(Field<UIButton>(popup, "m_confirmButton"));
@@ -226,6 +235,8 @@ public class PopupTests : GameTest
 			Engine.Step();
 			LevelUpPopup levelUp = Object.FindObjectOfType<LevelUpPopup>();
 			Assert.Null(Object.FindObjectOfType<ResultPopup>());
+			// The destroyed result popup no longer follows the game state.
+			Assert.DoesNotContain(gameData.onStateChange.GetInvocationList(), _d => _d.Target is Object _o && null == _o);
 			Assert.Equal(level, info.level);
 			string bonus = Field<UILocalize>(levelUp, "m_bonusLabel").GetComponent<UILabel>().text;
 			Assert.Equal(shown[level - 1], Field<UILabel>(levelUp, "m_playerLevel").text + " "

@@ -44,6 +44,7 @@ public class RunTests : GameTest
 	public void RunStartsPlayerThenRefereeAndScoresTheDistance()
 	{
 		Boot();
+		PlayerPersistantData.instance.level = 2;
 		Load(Scenes.GAMEPLAY, 2);
 		GameController game = GameController.instance;
 		m_player = game.player;
@@ -57,6 +58,8 @@ public class RunTests : GameTest
 		Assert.True(m_player.enabled);
 		Assert.Equal(game.posStart, Pos);
 		Assert.False(referee.enabled);
+		// Level 2's score bonus is 4%.
+		Assert.Equal(0.04f, PlayerScore.instance.levelBonus);
 
 		Engine.Step();
 		Assert.True(referee.enabled);
@@ -159,13 +162,13 @@ public class RunTests : GameTest
 		Run();
 		MouseInputHandler mouse = m_player.GetComponent<MouseInputHandler>();
 		TouchInputHandler touch = m_player.GetComponent<TouchInputHandler>();
-		// 0.05 of the 640-wide screen is 32.
-		Assert.Equal(Dir.NONE, Swipe(mouse, 30f, 0f));
+		// A swipe takes 20 pixels, the handlers' own threshold.
+		Assert.Equal(Dir.NONE, Swipe(mouse, 15f, 0f));
 		Assert.Equal(Dir.RIGHT, Swipe(mouse, 100f, 90f));
 		Assert.Equal(Dir.UP, Swipe(mouse, 90f, 100f));
 		Assert.Equal(Dir.LEFT, Swipe(mouse, -100f, 90f));
 		Assert.Equal(Dir.DOWN, Swipe(mouse, -90f, -100f));
-		Assert.Equal(Dir.NONE, Swipe(touch, 0f, -30f));
+		Assert.Equal(Dir.NONE, Swipe(touch, 0f, -15f));
 		Assert.Equal(Dir.DOWN, Swipe(touch, 10f, -40f));
 		Assert.Equal(Dir.LEFT, Swipe(touch, -100f, -90f));
 		NoEngineErrors();
@@ -298,6 +301,7 @@ public class RunTests : GameTest
 		LevelManager.instance.enabled = false;
 		Transform stretch = new GameObject("Stretch").transform;
 		stretch.position = new Vector3(0f, 0f, 300f);
+		MovingObject mover = Object.FindObjectOfType<MovingObject>();
 		manager.Clear();
 		Scenes.Set(manager, "m_maxInstance", all.Length);
 
@@ -305,6 +309,8 @@ public class RunTests : GameTest
 		manager.AddObjectConfiguration(configs[1], stretch, null);
 		manager.AddObjectConfiguration(configs[1], stretch, null);
 		Engine.Step();
+		// Clear destroyed the moving parent too.
+		Assert.True(null == mover);
 		Assert.All(blocks, b => Assert.True(b.gameObject.activeSelf && b.transform.position.z > 300f));
 		Assert.Equal(all.Length, root.GetComponentsInChildren<Obstacle>(true).Length);
 		Assert.Equal(2, hurdles.Count(h => null == h));

@@ -105,6 +105,13 @@ public class ServiceTests : GameTest
 		Load(Scenes.CHARACTER_INFO);
 		Assert.Contains("[Chartboost] ShowInterstitial", Log(Back));
 		Assert.Equal(Scenes.START_SCREEN, Application.loadedLevelName);
+
+		// A button's click effect goes on the layer its mask names.
+		ButtonClickFX fx = new GameObject("Button").AddComponent<ButtonClickFX>();
+		fx.m_particlePrefab = Engine.Prefab("Sparkle");
+		fx.m_effectsLayer = 1 << 5;
+		fx.OnClick();
+		Assert.Equal(5, GameObject.Find("Sparkle(Clone)").layer);
 		NoEngineErrors();
 	}
 

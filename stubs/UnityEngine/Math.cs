@@ -113,6 +113,7 @@ namespace UnityEngine {
 		public static float MoveTowards(float c, float t, float d) { return Math.Abs(t - c) <= d ? t : c + Math.Sign(t - c) * d; }
 		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0, length); }
