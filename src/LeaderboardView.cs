@@ -124,7 +124,10 @@ public class LeaderboardView : MonoBehaviour
 			}
 
 			// OnFriendsCallback() may finish before callback chain in ConnectToFB(). So, fetch it again.
-			m_connectButton.isEnabled = false;
+			if (null != m_connectButton)
+			{
+				m_connectButton.isEnabled = false;
+			}
 			CheckSNSPanel();
 			SocialManager.instance.UploadPlayerInfo();
 			// Friends are fetched again because the cached list read above may be older than the

@@ -208,6 +208,21 @@ public class SocialTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void LeaderboardWithoutAConnectButtonStillConnects()
+	{
+		Boot();
+		Friend("a", "Ann", 100);
+		Me();
+		LeaderboardView view = UnityEngine.Object.FindObjectOfType<LeaderboardView>();
+		Scenes.Set(view, "m_connectButton", null);
+		view.OnFBConnectButton();
+		Deliver(() => Rows() == "01. Ann 100 gold a|02. Max 0 silver me*");
+		Assert.True(Field<UIWidget>(view, "m_connectPanel") == null);
+		Assert.NotNull(ServerRow("me"));
+		NoEngineErrors();
+	}
+
+	[Fact]
 	public void FriendsComeByScoreAndStayCachedForFiveMinutes()
 	{
 		Boot();
