@@ -308,6 +308,10 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 			if (result.Error != null)
 			{
 				Debug.Log(result.Error);
+				var c = m_fetchFriendsInfoCallback;
+				m_fetchFriendsInfoCallback = null;
+				if (c != null)
+					c(null);
 			}
 			else
 			{
@@ -319,13 +323,13 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 					Debug.Log("Fetching player scores from Parse.");
 					query2.FindAsync().ContinueWith((Task<IEnumerable<PlayerInfo>> t) =>
 					                                {
-						var friends = t.Result.ToList();
-						Debug.Log("Player scores downloaded. There are " + friends.Count + " Players.");
+						var friends = t.IsFaulted ? null : t.Result.ToList();
+						Debug.Log(t.IsFaulted ? t.Exception.Message : "Player scores downloaded. There are " + friends.Count + " Players.");
 						Loom.QueueOnMainThread(() =>
 						                       {
 							if (m_fetchFriendsInfoCallback != null)
 							{
-								if (null != PlayerPersistantData.instance)
+								if (null != PlayerPersistantData.instance && null != friends)
 								{
 									PlayerPersistantData.instance.socialData.friends = friends;
 									PlayerPersistantData.instance.socialData.SetLeaderboardRefreshTimeToNow();

@@ -240,6 +240,26 @@ public class SocialTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void AFetchThatFacebookOrParseFailsAnswersNullAndTheNextOneAsksAgain()
+	{
+		Boot();
+		Friend("a", "Ann", 100);
+		Login();
+		Deliver(() => null != ServerRow("me"));
+		int nulls = 0;
+		FB.apiError = "The network is down";
+		SocialManager.instance.FetchFriendsInfo(l => nulls += null == l ? 1 : 0);
+		Deliver(() => 1 == nulls);
+		FB.apiError = null;
+		ParseServer.failNextFind = true;
+		SocialManager.instance.FetchFriendsInfo(l => nulls += null == l ? 1 : 0);
+		Deliver(() => 2 == nulls);
+		Assert.Null(PlayerPersistantData.instance.socialData.friends);
+		Assert.Equal(new[] { "Ann" }, Fetch());
+		NoEngineErrors();
+	}
+
+	[Fact]
 	public void UploadRaisesTheServerScoreOrTakesAHigherServerScoreBack()
 	{
 		Boot();

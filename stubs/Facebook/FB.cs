@@ -1,5 +1,6 @@
 // Stands in for the Facebook SDK (a sign-in service): answers login, /me and the friends FQL query from
-// users and friendships the host or a test adds. Callbacks run at once, on the caller's thread.
+// users and friendships the host or a test adds. Callbacks run at once, on the caller's thread. It stays a
+// stand-in: a test may make the Graph calls answer with an error.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -40,6 +41,9 @@ namespace Facebook
 		// The user the next Login signs in as; null (or an unknown id) answers as cancelled.
 		public static string loginAs { get; set; }
 
+		// While set, every Graph call answers with this error.
+		public static string apiError { get; set; }
+
 		public static void AddUser(string _id, string _name, string _pictureUrl)
 		{
 			s_users[_id] = new string[] { _name, _pictureUrl };
@@ -60,6 +64,7 @@ namespace Facebook
 			s_friends.Clear();
 			s_userId = null;
 			loginAs = null;
+			apiError = null;
 		}
 
 		private static List<string> FriendsOf(string _id)
@@ -111,6 +116,7 @@ namespace Facebook
 		private static FBResult Answer(string _query)
 		{
 			if (!IsLoggedIn) { return new FBResult(string.Empty, "Not logged in"); }
+			if (null != apiError) { return new FBResult(string.Empty, apiError); }
 			if (_query.StartsWith("/me?fields="))
 			{
 				string[] user = s_users[s_userId];

@@ -1,4 +1,5 @@
 // Stands in for the Parse SDK's ParseObject and attributes, and for the Parse server: an in-process store.
+// It stays a stand-in: a test may make the next find or save fail, as a request that cannot reach the server.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -81,17 +82,33 @@ namespace Parse
 		private static readonly Dictionary<string, Dictionary<string, Dictionary<string, object>>> s_classes = new Dictionary<string, Dictionary<string, Dictionary<string, object>>>();
 		private static int s_nextId;
 
+		// Test hooks: the next find or save faults.
+		public static bool failNextFind;
+		public static bool failNextSave;
+
 		public static void Reset()
 		{
 			lock (s_lock)
 			{
 				s_classes.Clear();
 				s_nextId = 0;
+				failNextFind = failNextSave = false;
 			}
+		}
+
+		internal static void Reach(ref bool _failNext)
+		{
+			lock (s_lock)
+			{
+				if (!_failNext) { return; }
+				_failNext = false;
+			}
+			throw new InvalidOperationException("The server could not be reached");
 		}
 
 		internal static void Save(ParseObject _obj, Dictionary<string, object> _data)
 		{
+			Reach(ref failNextSave);
 			string className = ParseObject.ClassNameOf(_obj.GetType());
 			lock (s_lock)
 			{

@@ -57,6 +57,7 @@ namespace Parse
 		{
 			return Task.Run(() =>
 			{
+				ParseServer.Reach(ref ParseServer.failNextFind);
 				List<KeyValuePair<string, Dictionary<string, object>>> rows = new List<KeyValuePair<string, Dictionary<string, object>>>();
 				foreach (KeyValuePair<string, Dictionary<string, object>> r in ParseServer.Rows(ParseObject.ClassNameOf(typeof(T))))
 				{
