@@ -388,6 +388,11 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 
 		query.FindAsync().ContinueWith((Task<IEnumerable<PlayerInfo>> t) =>
 		                               {
+			if (t.IsFaulted)
+			{
+				Debug.Log(t.Exception.Message);
+				return;
+			}
 			if (null == t.Result || t.Result.Count() == 0)
 			{
 				Debug.Log("Cant find existing player, create new object.");
@@ -402,7 +407,7 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 				score_new["fbid"] = hashedId;
 				score_new.SaveAsync().ContinueWith((Task s) =>
 				                                   {
-					Debug.Log("Score saved successfully.");
+					Debug.Log(s.IsFaulted ? s.Exception.Message : "Score saved successfully.");
 				}
 				                                  );
 			}
@@ -420,7 +425,9 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 						myInfo.PictureURL = pictureURL;
 						myInfo.SaveAsync().ContinueWith((Task s) =>
 						                                {
-							Debug.Log("Score updated successfully.");
+							Debug.Log(s.IsFaulted ? s.Exception.Message : "Score updated successfully.");
+							if (s.IsFaulted)
+								return;
 							Loom.QueueOnMainThread(() =>
 							                       {
 								if (PlayerPersistantData.instance != null)

@@ -270,6 +270,13 @@ public class SocialTests : GameTest, IDisposable
 		Assert.Equal(100, ServerRow("me").Score);
 
 		data.highScore = 250;
+		// A save that fails is not taken as uploaded, so the next upload tries again.
+		ParseServer.failNextSave = true;
+		SocialManager.instance.UploadPlayerInfo();
+		Deliver(() => !ParseServer.failNextSave);
+		System.Threading.Thread.Sleep(20);
+		Engine.Step(2);
+		Assert.Equal(-1, data.socialData.lastHighscoreUploaded);
 		SocialManager.instance.UploadPlayerInfo();
 		Deliver(() => 250 == data.socialData.lastHighscoreUploaded);
 		Assert.Equal(250, ServerRow("me").Score);
