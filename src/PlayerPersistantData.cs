@@ -270,8 +270,7 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
                 SaveInfo( PLAYER_KEY, player );
             }
 
-            // An empty or null list leaves the stored count and entries untouched, so old friends
-            // reappear on the next Load.
+            // An empty or null list stores a count of 0, so the next Load reads no friends.
             if( null != friends &&
                 0 < friends.Count ) {
                 var numFriends = friends.Count;
@@ -281,6 +280,9 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
                 for( int i = 0; numFriends > i; ++i ) {
                     SaveInfo( FRIEND_KEY + i, friends[ i ] );
                 }
+            }
+            else {
+                PlayerPrefs.SetInt( FRIEND_NUM, 0 );
             }
 
             PlayerPrefs.SetInt( LAST_HIGHSCORE_UPLOADED_KEY, lastHighscoreUploaded );

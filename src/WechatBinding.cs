@@ -19,8 +19,8 @@ public class WechatBinding
 
 	private static bool checkInitialized()
 	{
-		// Reports ready only on Android and only once initialized is true.
-		if (Application.platform != RuntimePlatform.Android)
+		// Reports ready only on iOS and only once initialized is true.
+		if (Application.platform != RuntimePlatform.IPhonePlayer)
 		{
 			return false;
 		}
