@@ -25,7 +25,7 @@ public class FBLikeAchievement : AchievementLogic
     public override Achievement achievementData 
     {
         get { return base.achievementData; }
-        // The achievement stays out of the popup list when it is absent or already at MAX tier.
+        // An absent achievement has nothing to hide; one already at MAX tier stays out of the popup list.
         set 
         { 
             base.achievementData = value;
@@ -33,7 +33,7 @@ public class FBLikeAchievement : AchievementLogic
             {
                 return;
             }
-            achievementData.hidden = (null == achievementData || Achievement.Tier.MAX == achievementData.tier);
+            achievementData.hidden = (Achievement.Tier.MAX == achievementData.tier);
             if(achievementData.hidden)
             {
                 Debug.Log("FB Like achievement was already claimed.");

@@ -425,9 +425,12 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 						myInfo.PictureURL = pictureURL;
 						myInfo.SaveAsync().ContinueWith((Task s) =>
 						                                {
-							Debug.Log(s.IsFaulted ? s.Exception.Message : "Score updated successfully.");
 							if (s.IsFaulted)
+							{
+								Debug.Log(s.Exception.Message);
 								return;
+							}
+							Debug.Log("Score updated successfully.");
 							Loom.QueueOnMainThread(() =>
 							                       {
 								if (PlayerPersistantData.instance != null)
