@@ -113,8 +113,8 @@ public class Achievement
     {
         get
         {
-            // When rewardIndex is 3 the gold values are shown, because no fourth entry exists.
-            return (rewardIndex == 3) ? targets[2] : targets[rewardIndex];
+            // When rewardIndex is MAX the gold values are shown, because no fourth entry exists.
+            return (rewardIndex == (int)Tier.MAX) ? targets[(int)Tier.GOLD] : targets[rewardIndex];
         }
     }
 
@@ -122,7 +122,7 @@ public class Achievement
     {
         get
         {
-            return (rewardIndex == 3) ? rewards[2] : rewards[rewardIndex];
+            return (rewardIndex == (int)Tier.MAX) ? rewards[(int)Tier.GOLD] : rewards[rewardIndex];
         }
     }
 
@@ -132,7 +132,7 @@ public class Achievement
         {
             // A reward can be claimed while earned tiers outnumber claimed ones. For example, tier
             // GOLD with rewardIndex 1 makes silver claimable.
-            return (rewardIndex < (int)tier) ? true : false;
+            return rewardIndex < (int)tier;
         }
     }
 

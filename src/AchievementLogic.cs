@@ -32,6 +32,6 @@ public class AchievementLogic : CustomBehaviour
     protected void IncreaseProgress(float _progression)
     {
         // Raw units are converted into a fraction of the current tier target.
-        achievementData.progress += _progression / (float)achievementData.currentTarget;
+        achievementData.progress += _progression / achievementData.currentTarget;
     }
 }

@@ -164,7 +164,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
     /// </summary>
     public void SaveAllProgresses()
     {
-        bool clean = false;
+        bool clean;
         AchievementPersistantData data = AchievementPersistantData.GetInstanceOrCreate("AchievementInfo", out clean);
         if(null == data)
             return;

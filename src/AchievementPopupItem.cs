@@ -111,9 +111,9 @@ public class AchievementPopupItem : CustomBehaviour
         float progress = (Achievement.Tier.MAX == m_achievement.tier) ? 1.0f : m_achievement.progresses[rewardIndex];
 
         // Will display remaining achievement target if current achievement hasn't been claimed.
-        int target = (rewardIndex == 3) ? m_achievement.targets[2] : m_achievement.targets[rewardIndex];
+        int target = (rewardIndex == (int)Achievement.Tier.MAX) ? m_achievement.targets[(int)Achievement.Tier.GOLD] : m_achievement.targets[rewardIndex];
 
-        if(m_achievement.rewardIndex == 3) // If all achievements have been claimed.
+        if(m_achievement.rewardIndex == (int)Achievement.Tier.MAX) // If all achievements have been claimed.
         {
             if(null != m_completeRoot) 
                 m_completeRoot.gameObject.SetActive(true);
@@ -157,7 +157,7 @@ public class AchievementPopupItem : CustomBehaviour
             m_icon.spriteName = TROPHY_ICONS[rewardIndex];
 
         if(null != m_progressLabel) 
-            m_progressLabel.text = Mathf.RoundToInt((float)progress * (float)target).ToString() + "/" + target.ToString();
+            m_progressLabel.text = Mathf.RoundToInt(progress * target).ToString() + "/" + target.ToString();
 
         // Enable or disable button display
         EnableButton(m_achievement.canClaim, m_achievement.tier);

@@ -104,9 +104,9 @@ public class ContinuePopup : GamePlayPopup
 			return;
 		}
 		
-		// Only a non-default result ends the run; it picks RESULT when there is a high score or
+		// Any result but CONFIRMED ends the run; it picks RESULT when there is a high score or
 		// level-up to show, and OVER otherwise.
-		if(default(Result) != _result)
+		if(Result.CONFIRMED != _result)
 		{
 			ScoringSystem scoreSys = SingletonBehaviour<ScoringSystem>.instance;
 			LevellingSystem levelingSys = SingletonBehaviour<LevellingSystem>.instance;

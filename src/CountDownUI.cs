@@ -76,7 +76,7 @@ public class CountDownUI : GamePlayUI
 	private IEnumerator Delay(int _time, float _delay)
 	{
 		// A real-time countdown waits out its delay on unscaled time too, as time may be frozen.
-		yield return m_realTime ? StartCoroutine(CoroutineUtils.WaitForRealSeconds(_delay)) : (object)new WaitForSeconds(_delay);
+		yield return m_realTime ? StartCoroutine(CoroutineUtils.WaitForRealSeconds(_delay)) : new WaitForSeconds(_delay);
 		CountDown (_time);
 	}
 

@@ -22,7 +22,7 @@ public class FBFriendAchievement : AchievementLogic
                 // Progress is friends over the current tier's target. For example, 30 friends
                 // against a target of 50 gives 0.6. The setter clamps values of 1 or more, which
                 // advances the tier.
-                achievementData.progress = (float)numFriends / (float)achievementData.targets[(int)achievementData.tier];
+                achievementData.progress = (float)numFriends / achievementData.targets[(int)achievementData.tier];
                 Debug.Log(string.Format("Unlocked FB Friends achievement. Target: {0}, NumFriend: {1}", achievementData.targets[(int)achievementData.tier], numFriends));
             }
         }

@@ -52,7 +52,7 @@ public static class Lane
     public static float GetRandomPosition()
     {
         // The upper bound of Range(int, int) is exclusive, so only LEFT or CENTER is returned.
-        int posIndex = UnityEngine.Random.Range(1, 3);
+        int posIndex = UnityEngine.Random.Range((int)Index.LEFT, (int)Index.RIGHT);
 
         return POSITIONS[posIndex];
     }

@@ -434,7 +434,7 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
 
             // Raised before the field changes, so handlers still read the old high score.
             if( newHighScore > m_highScore && null != onBreakNewHighScore ) {
-                onBreakNewHighScore( ( float )newHighScore );
+                onBreakNewHighScore( newHighScore );
             }
             m_highScore = newHighScore;
         }
@@ -511,12 +511,12 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
         m_level = PlayerPrefs.GetInt( LEVEL_KEY );
         m_distance = PlayerPrefs.GetFloat( DISTANCE_KEY );
         m_totalScore = PlayerPrefs.GetInt( SCORE_KEY );
-        m_itemUpgrades = PlayerPrefUtils.GetIntArray( ITEM_UPGRADES_KEY, 5 );
+        m_itemUpgrades = PlayerPrefUtils.GetIntArray( ITEM_UPGRADES_KEY, (int)ItemData.ItemType.__MAX__ );
         m_lastScore = PlayerPrefs.GetInt( LAST_SCORE_KEY );
                
         for( int i = 0; m_itemUpgrades.Length > i; ++i ) {
             // Tiers are kept within 1..7, so a missing stored value of 0 becomes tier 1.
-            m_itemUpgrades[ i ] = Mathf.Clamp( m_itemUpgrades[ i ], 1, 7 );
+            m_itemUpgrades[ i ] = Mathf.Clamp( m_itemUpgrades[ i ], 1, UpgradeInfo.TIER_COUNT );
         }
 
         // Social data is loaded with the player data but not saved with it.

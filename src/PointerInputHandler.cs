@@ -205,9 +205,7 @@ public abstract class PointerInputHandler : InputHandler {
 	}
 
 	protected InputDirection GetSwipeResult(Vector3 _direction) {
-		InputDirection direction = InputDirection.NONE;
-
-		direction = EvaluateSwipeDirection(_direction);
+		InputDirection direction = EvaluateSwipeDirection(_direction);
 		Debug.Log(string.Format("[{0}] Input Evaluated: {1}", GetType().ToString(), direction));
 		
 		return direction;

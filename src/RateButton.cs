@@ -12,10 +12,8 @@ public class RateButton : CustomBehaviour
 
 	public void OnPressed()
 	{
-		string _url = string.Empty;
-
 		// The package id is fixed here rather than read from settings.
-		_url = string.Format(URL_FORMAT_ANDROID, "com.zenvavio.footballrush"); 
+		string _url = string.Format(URL_FORMAT_ANDROID, "com.zenvavio.footballrush"); 
 		
 		if (!string.IsNullOrEmpty(_url))
 		{

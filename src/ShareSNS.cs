@@ -280,7 +280,7 @@ public class ShareSNS : ZenvaVio.CustomBehaviour
 		}
 
 		// Close share dialog only if it wasn't completed by native android SNS share popup.
-		if (null != cachedPanel && cachedPanel.enabled == false)
+		if (null != cachedPanel && !cachedPanel.enabled)
 		{
 			// Close me on Me should close when cancel button is pressed
 			Popup popup = GetComponent<Popup>();

@@ -62,12 +62,12 @@ public class ShopItem : DataComponent, IComparable
     {
         get { return m_tier; }
         // Clamped to 1..7, so upgrading past 7 keeps it at 7.
-        set { m_tier = Mathf.Clamp( value, 1, 7 ); }
+        set { m_tier = Mathf.Clamp( value, 1, UpgradeInfo.TIER_COUNT ); }
     }
 
 	public bool fullUpgrade {
 		get {
-			return m_tier == 7;
+			return m_tier == UpgradeInfo.TIER_COUNT;
 		}
 	}
 

@@ -19,9 +19,9 @@ public class ShopItemManager : SingletonBehaviour<ShopItemManager>
 
         var itemList = new List< ShopItem >();
         // One component per item type 0..4, matching the five upgrade slots.
-        for( int i = 0; 5 > i; ++i ) {
+        for( int i = 0; (int)ItemData.ItemType.__MAX__ > i; ++i ) {
 
-            var component = gameObject.AddComponent< ShopItem >() as ShopItem;
+            var component = gameObject.AddComponent< ShopItem >();
             component.Init( ( ItemData.ItemType )i );
             component.tier = m_playerData.itemUpgrades[i];
             itemList.Add( component );

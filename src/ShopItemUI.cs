@@ -86,9 +86,9 @@ public class ShopItemUI : CustomBehaviour
 
 		UpdateDescription(_item);
 
-		if (m_upgradeOnIcons != null && m_upgradeOnIcons.Length == 7)
+		if (m_upgradeOnIcons != null && m_upgradeOnIcons.Length == UpgradeInfo.TIER_COUNT)
 		{
-			for (int i = 0; i < 7; ++i)
+			for (int i = 0; i < UpgradeInfo.TIER_COUNT; ++i)
 				m_upgradeOnIcons[i].gameObject.SetActive(i < _item.tier);
 		}
 

@@ -595,7 +595,7 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 		public static string DeserializePictureURLObject(object pictureObj)
 		{
 			var picture = ((Dictionary<string, object>)pictureObj)["data"];
-			object tempUrl = null;
+			object tempUrl;
 			if (((Dictionary<string, object>)picture).TryGetValue("url", out tempUrl))
 			{
 				return (string)tempUrl;
