@@ -42,7 +42,7 @@ public static partial class Scenes
 	{
 		Player player = Prefab<Player>("Player");
 		GameObject go = player.gameObject;
-		go.layer = Global.playeLayer;
+		go.layer = Global.playerLayer;
 		go.tag = Global.PLAYER_TAG;
 		Add<BoxCollider>(go, "center", new Vector3(0f, 1f, 0f), "size", new Vector3(1f, 2f, 0.6f));
 		go.AddComponent<KeyboardInputHandler>();

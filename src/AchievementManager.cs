@@ -123,7 +123,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
     }
 
     //Adds achivement progression record into dictionary
-	private void SetAchivementProgress(Dictionary<string, AchievementPersistantData.Record> _savedRecords, Achievement _achievement)
+	private void SetAchievementProgress(Dictionary<string, AchievementPersistantData.Record> _savedRecords, Achievement _achievement)
     {
         if(null == _savedRecords || null == _achievement)
             return;
@@ -154,7 +154,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
             
         Dictionary<string, AchievementPersistantData.Record> saveRecords = data.records;
         
-        SetAchivementProgress(saveRecords, _achievement);
+        SetAchievementProgress(saveRecords, _achievement);
 
         data.Save();
     }
@@ -174,7 +174,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
         for (int i = 0; i < achievements.Length; i++) 
         {
             Achievement achievement = achievements[i];
-            SetAchivementProgress(saveRecords, achievement);
+            SetAchievementProgress(saveRecords, achievement);
         }
 
         data.Save();

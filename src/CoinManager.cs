@@ -347,7 +347,7 @@ public class CoinManager : LevelObjectManager<CoinManager>
 	{
 		if (null == config)
 		{
-			Debug.LogWarning("[CoingManager.AddFlyingCoinConfiguration] Cannot add null configuration.");
+			Debug.LogWarning("[CoinManager.AddFlyingCoinConfiguration] Cannot add null configuration.");
 			return;
 		}
 

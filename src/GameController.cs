@@ -146,7 +146,7 @@ public class GameController : SingletonBehaviour<GameController> {
 			Debug.Log("There was already a referee object in the scene.");
 		} else if(null != refereerPref) {
 			m_referee = Instantiate(refereerPref) as Referee;
-			Debug.Log("Refree object instantiated");
+			Debug.Log("Referee object instantiated");
 		}
 		
 		if(null != m_referee) {

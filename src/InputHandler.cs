@@ -34,7 +34,7 @@ public abstract class InputHandler : ZenvaVio.CustomBehaviour {
 
 	private bool m_updated;
 
-	public InputListenerDelegate inputRecieverCallback { get; set; }
+	public InputListenerDelegate inputReceiverCallback { get; set; }
 
 	private void Awake() {
 		m_inputQueue = new List<InputStruct>(m_queueSize);
@@ -71,7 +71,7 @@ public abstract class InputHandler : ZenvaVio.CustomBehaviour {
 			m_inputQueue.Add(l_InputStruct); 
 		}
 
-		if (inputRecieverCallback != null) {			
+		if (inputReceiverCallback != null) {			
 			float	l_DeltaTime = Time.deltaTime;
 			int l_InputCntr = 0;
 			while (l_InputCntr < m_inputQueue.Count) {
@@ -82,7 +82,7 @@ public abstract class InputHandler : ZenvaVio.CustomBehaviour {
 
 				// The callback sees the direction, and an entry whose life has just dropped below
 				// zero is still offered once before removal.
-				if (inputRecieverCallback(m_inputQueue[l_InputCntr].direction) ||
+				if (inputReceiverCallback(m_inputQueue[l_InputCntr].direction) ||
 				    (l_InputStruct.lifeTime < 0.0f)) {
 					// RemoveAt shifts later entries down, so the counter advances only on the keep
 					// branch.

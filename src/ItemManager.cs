@@ -68,14 +68,14 @@ public class ItemManager : LevelObjectManager<ItemManager>
 		for(int i = 0; i < m_itemBehaviours.Length; ++i)
 		{
 			ItemData.ItemType itemType = (ItemData.ItemType)i;
-			UpgradeInfo itemUpdgradeInfo = itemUpgradeDb.GetUpgradeInfo(itemType);
+			UpgradeInfo itemUpgradeInfo = itemUpgradeDb.GetUpgradeInfo(itemType);
 
 			m_itemData[i] = new ItemData();
 			m_itemData[i].itemType = itemType;
 			m_itemData[i].tier = playerInfo.itemUpgrades[i];
 			// Tiers are 1-based, so tier 1 takes durations[0]; a tier of 0 would index out of
 			// range.
-			m_itemData[i].effectDuration = itemUpdgradeInfo.durations[m_itemData[i].tier - 1];
+			m_itemData[i].effectDuration = itemUpgradeInfo.durations[m_itemData[i].tier - 1];
 		}
 
 		m_objectRoot = new GameObject("_Item");

@@ -25,7 +25,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     Texture m_targetAvatar;
     PlayerScore m_playerScore;
     PlayerInfo m_playerTargetInfo;
-    public Texture targetAvartar { get { return m_targetAvatar; } }
+    public Texture targetAvatar { get { return m_targetAvatar; } }
     /// <summary>
     /// Points still needed to pass the target, never negative.
     /// </summary>

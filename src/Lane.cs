@@ -68,7 +68,7 @@ public static class Lane
     /// A nonzero direction returns the nearest lane strictly on that side, or float.MaxValue if
     /// there is none. Zero returns the nearest lane, and the lower lane wins ties.
     /// </summary>
-    public static float GetClosetLane(float _position, int _direction)
+    public static float GetClosestLane(float _position, int _direction)
     {
         if(Mathf.Abs(_direction) > 1)
         {

@@ -29,9 +29,9 @@ public class LevelUpPopup : Popup
 		// The label localizes at Start, after the show callback has run LevelUp, so the level read
 		// is the new one: level + 1 is its 1-based number, and its reward is the one LevelUp paid.
 		PlayerPersistantData playerInfo = ZenvaVio.SingletonBehaviour<PlayerPersistantData>.GetInstanceOrCreate(string.Empty);
-		CharacterLevelDb charaterLevelDb = ZenvaVio.Singleton<CharacterLevelDb>.instance;
+		CharacterLevelDb characterLevelDb = ZenvaVio.Singleton<CharacterLevelDb>.instance;
 		
-		if(null != playerInfo && null != charaterLevelDb)
+		if(null != playerInfo && null != characterLevelDb)
 		{
 			if(null != m_playerLevel)
 			{
@@ -40,7 +40,7 @@ public class LevelUpPopup : Popup
 			
 			if(null != m_rewardLabel)
 			{
-				m_rewardLabel.text = charaterLevelDb.GetReward(playerInfo.level).ToString();
+				m_rewardLabel.text = characterLevelDb.GetReward(playerInfo.level).ToString();
 			}
 			
 			if(null != m_bonusLabel)
@@ -51,7 +51,7 @@ public class LevelUpPopup : Popup
 				
 				m_bonusLabel.Localize();
 				UILabel tempLabel = m_bonusLabel.gameObject.GetComponent<UILabel>();
-				tempLabel.text +=" + " +charaterLevelDb.GetLevelBonus(playerInfo.level)+"%";
+				tempLabel.text +=" + " +characterLevelDb.GetLevelBonus(playerInfo.level)+"%";
 			}
 		}
 	}

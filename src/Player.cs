@@ -73,7 +73,7 @@ public class Player : GameCharacter, IKickable {
 	private void Start() {
 		bool mobile = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
 		foreach (InputHandler handler in GetComponents<InputHandler>()) {
-			handler.inputRecieverCallback = OnInput;
+			handler.inputReceiverCallback = OnInput;
 			if (handler is KeyboardInputHandler) {
 				handler.enabled = !mobile;
 			}
@@ -82,7 +82,7 @@ public class Player : GameCharacter, IKickable {
 
 	public void Reset(Vector3 _position) {
 		cachedTransform.position = _position;
-		m_lane = m_prevLane = (int)Lane.GetLane(Lane.GetClosetLane(_position.x, 0));
+		m_lane = m_prevLane = (int)Lane.GetLane(Lane.GetClosestLane(_position.x, 0));
 		m_strafeSpeed = GamePlayAttribute.instance.strafeSpeed;
 		m_verticalSpeed = 0f;
 		m_knockbackTimer = 0f;

@@ -52,7 +52,7 @@ public class ScoreBonusUI : GamePlayUI
             yield return null;
         }
 		
-        PlayerScore.instance.bonusCallback += OnPlayerRecieveBonus;
+        PlayerScore.instance.bonusCallback += OnPlayerReceiveBonus;
 		
         if(null != m_animateBonusFx)
         {
@@ -66,7 +66,7 @@ public class ScoreBonusUI : GamePlayUI
 		
         if(null != PlayerScore.instance)
         {
-            PlayerScore.instance.bonusCallback -= OnPlayerRecieveBonus;
+            PlayerScore.instance.bonusCallback -= OnPlayerReceiveBonus;
         }
     }
 	
@@ -75,7 +75,7 @@ public class ScoreBonusUI : GamePlayUI
 		
     }
     
-    private void OnPlayerRecieveBonus(int _bonus)
+    private void OnPlayerReceiveBonus(int _bonus)
     {
         // With no tween the expiry deactivates the object, so each bonus shows it again.
         gameObject.SetActive(true);

@@ -12,7 +12,7 @@ public class ShopItem : DataComponent, IComparable
     private UpgradeInfo m_upgradeInfo;
     public Action<ShopItem> onItemUpgrade;
 
-    public string itemNname
+    public string itemName
     {
         get {
             // Tiers are 1-based; an index out of the table's range gives an empty or zero value.

@@ -80,7 +80,7 @@ public class ShopItemUI : CustomBehaviour
 
 		if (null != m_itemName)
 		{
-			m_itemName.key = _item.itemNname;
+			m_itemName.key = _item.itemName;
 			m_itemName.Localize();
 		}
 

@@ -32,7 +32,7 @@ public class ShopUpgradeUI : CustomBehaviour
 		foreach( ShopItem shopItem in shop_items )
 		{
 			ShopItemUI obj = GameObject.Instantiate(m_itemUIPrefab) as ShopItemUI;
-			obj.gameObject.name = shopItem.itemNname;
+			obj.gameObject.name = shopItem.itemName;
 			obj.itemData = shopItem;
 
 

@@ -134,7 +134,7 @@ public class RunTests : GameTest
 	static Dir Swipe(PointerInputHandler _handler, float _x, float _y)
 	{
 		Dir given = Dir.NONE;
-		_handler.inputRecieverCallback = d => { given = d; return true; };
+		_handler.inputReceiverCallback = d => { given = d; return true; };
 		Vector2 from = new Vector2(320f, 480f), to = from + new Vector2(_x, _y);
 		if (_handler is MouseInputHandler)
 		{
