@@ -226,7 +226,7 @@ public class AchievementPopupItem : CustomBehaviour
         {
             // The effect is parented to the claim button and placed on Global.waterLayer.
             SelfDestroy fx = Instantiate(m_rewardCollectFxPrefab) as SelfDestroy;
-            fx.transform.transform.parent = m_claimButton.transform;
+            fx.transform.parent = m_claimButton.transform;
             fx.transform.localPosition = Vector3.zero;
             fx.transform.localScale = Vector3.one;
             fx.gameObject.layer = Global.waterLayer;

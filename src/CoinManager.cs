@@ -105,12 +105,12 @@ public class CoinManager : LevelObjectManager<CoinManager>
 	private void OnPlayerFly()
 	{
 		// All the coin positions closer than the clip distance ahead of the player will be clipped away.
-		float playerZ = player.cachedTransform.position.z + m_coinClipDistance; 
+		float clipZ = player.cachedTransform.position.z + m_coinClipDistance; 
 
 		while (m_flyingCoinPositions.Count > 0)
 		{
 			CoinPos next = m_flyingCoinPositions.Peek();
-			if (next.pos.z < playerZ)
+			if (next.pos.z < clipZ)
 			{
 				m_flyingCoinPositions.Dequeue();
 			}
@@ -125,12 +125,12 @@ public class CoinManager : LevelObjectManager<CoinManager>
 	{
 		// Same trim on the ground queue when landing, so coins are not dropped right in front of
 		// the player.
-		float playerZ = player.cachedTransform.position.z + m_coinClipDistance; 
+		float clipZ = player.cachedTransform.position.z + m_coinClipDistance; 
 
 		while (m_coinPositions.Count > 0)
 		{
 			CoinPos next = m_coinPositions.Peek();
-			if (next.pos.z < playerZ)
+			if (next.pos.z < clipZ)
 			{
 				m_coinPositions.Dequeue();
 			}
@@ -226,8 +226,8 @@ public class CoinManager : LevelObjectManager<CoinManager>
 		{
 			// The start angle comes from z, so neighbouring coins are out of phase. At z 50 and
 			// rate 3, 150 wraps to 150 degrees.
-			float beginZ = Mathf.Repeat(_coin.cachedTransform.position.z * m_coinRotationRate, 360);
-			rotate.BeginRotate(beginZ);
+			float startAngle = Mathf.Repeat(_coin.cachedTransform.position.z * m_coinRotationRate, 360);
+			rotate.BeginRotate(startAngle);
 		}
 		return true;
 	}

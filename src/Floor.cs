@@ -30,7 +30,7 @@ public class Floor : DataComponent
     /// GetComponentsInChildren returns an empty array rather than null, so this is true after
     /// Awake.
     /// </summary>
-    public bool isDataValid { get { return !(null == m_patches); } }
+    public bool isDataValid { get { return null != m_patches; } }
 
     void Awake()
     {

@@ -43,7 +43,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     }
     public System.Action<Texture> onFriendAvatarChange;
     SocialManager m_socialManager;
-    int m_overtakenTarget;
+    int m_overtakenCount;
     public int playerRank { get { return m_playerRank; } }  // 1st place for leader board.
     public PlayerInfo targetInfo { get { return m_playerTargetInfo; } }
     /// <summary>
@@ -57,10 +57,10 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     /// <summary>
     /// Number of overtaken friends whose ball has not yet been kicked or passed; clamped at 0.
     /// </summary>
-    int overtakenTarget
+    int overtakenCount
     {
-        get { return m_overtakenTarget; }
-        set { m_overtakenTarget = Mathf.Max(0, value); }
+        get { return m_overtakenCount; }
+        set { m_overtakenCount = Mathf.Max(0, value); }
     }
 
     // Use this for initialization
@@ -98,7 +98,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     /// </summary>
     public bool OnCoinPlace(Coin _coin, CoinManager.CoinPos _coinPos)
     {
-        if (overtakenTarget == 0 || null == m_ball || m_ball.gameObject.activeSelf || m_targetPictures.Count == 0)
+        if (overtakenCount == 0 || null == m_ball || m_ball.gameObject.activeSelf || m_targetPictures.Count == 0)
             return false;
 
         Vector3 pos = _coinPos.pos;
@@ -115,7 +115,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     {
         if (_object == m_ball)
         {
-            overtakenTarget--;
+            overtakenCount--;
             Timer timer = Timer.GetTimer("Ball Timer");
             // Adds a handler each kick; this relies on the named timer starting clean or being
             // reused.
@@ -133,7 +133,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
         if (_object == m_ball)
         {
             m_ball.gameObject.SetActive(false);
-            overtakenTarget--;
+            overtakenCount--;
         }
     }
 
@@ -256,7 +256,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
 
             // report overtake target except local player (no leaderboard).
             if (m_playerConnected)
-                overtakenTarget++;
+                overtakenCount++;
         }
     }
 }

@@ -55,9 +55,9 @@ public class MangoCounterFX : MonoBehaviour
 		}
 
 		// This sum is half the container's perimeter, scaled into world units by the root's scale.
-		float containerPerimeter = (m_container.width+m_container.height ) * root.transform.localScale.z;
+		float halfPerimeter = (m_container.width+m_container.height ) * root.transform.localScale.z;
 		// Starts the second particle after the first has travelled the length computed above.
-		m_delay =  containerPerimeter / m_speed;
+		m_delay =  halfPerimeter / m_speed;
 
 		StartCoroutine("StartParticles");
 	}
@@ -102,7 +102,7 @@ public class MangoCounterFX : MonoBehaviour
 				continue;
 			}
 
-			Destroy(p.gameObject.gameObject);
+			Destroy(p.gameObject);
 		}
 	}
 
@@ -123,20 +123,20 @@ public class MangoCounterFX : MonoBehaviour
 			if(i != 0)
 			{
 				// follow
-				Transform parent = m_particles[0].gameObject.transform;
-				Transform child = m_particles[i].gameObject.transform;
+				Transform leader = m_particles[0].gameObject.transform;
+				Transform follower = m_particles[i].gameObject.transform;
 
 				if(m_particles[0].dir == Dir.Left || m_particles[0].dir == Dir.Right)
 				{
 					// Mirrors the leader horizontally. For example, with width 100, a leader at
 					// x=30 puts the follower at x=70.
-					child.SetLocalX( m_container.width - parent.localPosition.x );
+					follower.SetLocalX( m_container.width - leader.localPosition.x );
 				}
 				else
 				{
 					// Mirrors vertically about the centre line, so the follower sits on the
 					// opposite edge.
-					child.SetLocalY( -parent.localPosition.y );
+					follower.SetLocalY( -leader.localPosition.y );
 				}
 			}
 			else

@@ -50,8 +50,8 @@ public class NotificationMessage : GamePlayUI
 
     private void Start()
     {
-        AchievementManager achievement = AchievementManager.instance;
-        achievement.achievementUnlockCallback += this.OnAchievementUnlocked;
+        AchievementManager achievementManager = AchievementManager.instance;
+        achievementManager.achievementUnlockCallback += this.OnAchievementUnlocked;
 
         // Deactivated after subscribing, so the achievement callback still reaches this component
         // while it is hidden.
@@ -104,7 +104,7 @@ public class NotificationMessage : GamePlayUI
     private void ShowSNSNotification()
     {
         SocialManager social = SocialManager.instance;
-        Localization local = Localization.instance;
+        Localization localization = Localization.instance;
         KickOffBonusManager bonus = KickOffBonusManager.instance;
         PlayerScore score = PlayerScore.instance;
 
@@ -114,7 +114,7 @@ public class NotificationMessage : GamePlayUI
             return;
         }
 
-        if (null == local)
+        if (null == localization)
         {
             Debug.LogWarning("[NotificationMessage.ShowSNSNotification] Cannot find Localization instance.");
             return;
@@ -150,7 +150,7 @@ public class NotificationMessage : GamePlayUI
             return;
         }
 
-        string text = local.Get(m_continueMsgKey);
+        string text = localization.Get(m_continueMsgKey);
         // The localized format takes the points gap as {0} and the friend's name as {1}; for
         // example, a target of 1200 and a score of 900 gives 300.
         text = string.Format(text, diff, target.Name);       
@@ -163,10 +163,10 @@ public class NotificationMessage : GamePlayUI
     {
         if (null != m_messages)
         {
-            Localization localSystem = Localization.instance;
+            Localization localization = Localization.instance;
             // Assumes a Localization instance exists; there is no null check here as there is in
             // the SNS path.
-            string text = localSystem.Get(m_achievementMsgKey);
+            string text = localization.Get(m_achievementMsgKey);
             text = text + "\n" + "\"" + AchievementManager.GetLocalizedAchievementDescription(_achievement, _tier) + "\"";
 
             Display(text, m_notificationTime);

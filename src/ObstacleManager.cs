@@ -136,13 +136,13 @@ public class ObstacleManager : LevelObjectManager<ObstacleManager>
 		}
 	}
 
-	public void Clear(float _playerSafeDistance)
+	public void Clear(float _clearDistance)
 	{
 		foreach (LevelObject obs in objectInstances)
 		{
-			if (obs.cachedTransform.position.z <= _playerSafeDistance)
+			if (obs.cachedTransform.position.z <= _clearDistance)
 			{
-				Stash(obs as Obstacle);
+				Stash(obs);
 			}
 		}
 	}
@@ -152,7 +152,7 @@ public class ObstacleManager : LevelObjectManager<ObstacleManager>
 	{
 		foreach (LevelObject obs in objectInstances)
 		{
-			Stash(obs as Obstacle);
+			Stash(obs);
 		}
 
 		// Moving objects, parented under the obstacle root, are destroyed, not pooled.

@@ -233,24 +233,24 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
         }
         private void DeleteInfoKey( string key )
         {
-            PlayerPrefs.DeleteKey( key + ".fbid" );
-            PlayerPrefs.DeleteKey( key + ".name" );
-            PlayerPrefs.DeleteKey( key + ".picurl" );
-            PlayerPrefs.DeleteKey( key + ".score" );
+            PlayerPrefs.DeleteKey( key + "." + INFO_KEY_FBID );
+            PlayerPrefs.DeleteKey( key + "." + INFO_KEY_NAME );
+            PlayerPrefs.DeleteKey( key + "." + INFO_KEY_PICURL );
+            PlayerPrefs.DeleteKey( key + "." + INFO_KEY_SCORE );
         }
         private void SaveInfo( string key, PlayerInfo info )
         {
             if( null == info ) {
                 return;
             }
-            PlayerPrefs.SetString( key + ".fbid", info.FBID );
-            PlayerPrefs.SetString( key + ".name", info.Name );
-            PlayerPrefs.SetString( key + ".picurl", info.PictureURL );
-            PlayerPrefs.SetInt( key + ".score", info.Score );
+            PlayerPrefs.SetString( key + "." + INFO_KEY_FBID, info.FBID );
+            PlayerPrefs.SetString( key + "." + INFO_KEY_NAME, info.Name );
+            PlayerPrefs.SetString( key + "." + INFO_KEY_PICURL, info.PictureURL );
+            PlayerPrefs.SetInt( key + "." + INFO_KEY_SCORE, info.Score );
         }
         private PlayerInfo LoadInfo( string key )
         {
-            var fbid = PlayerPrefs.GetString( key + ".fbid", string.Empty );
+            var fbid = PlayerPrefs.GetString( key + "." + INFO_KEY_FBID, string.Empty );
             // A missing id means no entry, so the whole record reads as null.
             if( string.IsNullOrEmpty( fbid ) )
             {
@@ -258,9 +258,9 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
             }
             return new PlayerInfo() {
                 FBID = fbid,
-                Name = PlayerPrefs.GetString( key + ".name", string.Empty ),
-                PictureURL = PlayerPrefs.GetString( key + ".picurl", string.Empty ),
-                Score = PlayerPrefs.GetInt( key + ".score", 0 )
+                Name = PlayerPrefs.GetString( key + "." + INFO_KEY_NAME, string.Empty ),
+                PictureURL = PlayerPrefs.GetString( key + "." + INFO_KEY_PICURL, string.Empty ),
+                Score = PlayerPrefs.GetInt( key + "." + INFO_KEY_SCORE, 0 )
             };
         }
 
@@ -396,7 +396,7 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
     /// <summary>
     /// Five item slots, one per ItemData.ItemType value, indexed by the type's integer.
     /// </summary>
-    [SerializeField] private int[] m_itemUpgrades = new int[ 5 ];
+    [SerializeField] private int[] m_itemUpgrades = new int[ (int)ItemData.ItemType.__MAX__ ];
     [SerializeField] private int m_lastScore = 0;
 
     public PlayerData m_prevData = new PlayerData();
@@ -448,12 +448,12 @@ public class PlayerPersistantData : PersistantData<PlayerPersistantData>
     {
         get { return m_level; }
         set { 
-            int levelUp = Mathf.Max( value, 0 );
+            int newLevel = Mathf.Max( value, 0 );
             // Fires once with the final level even when several levels are gained at once.
-            if( levelUp > m_level && null != onPlayerLevelUp ) {
-                onPlayerLevelUp( levelUp );
+            if( newLevel > m_level && null != onPlayerLevelUp ) {
+                onPlayerLevelUp( newLevel );
             }
-            m_level = levelUp; 
+            m_level = newLevel; 
         }
     }
     public int totalScore

@@ -11,7 +11,7 @@ public abstract class PointerInputHandler : InputHandler {
 	public PointerEventCallback onPointerUpCallback;
 	public PointerEventCallback onPointerMoveCallback;
 
-	private Vector2[] m_prevPointerPositions;
+	private Vector2[] m_pointerStartPositions;
 	private bool[] m_pointerDown;
 
 	private bool[] m_gestureReady;
@@ -44,14 +44,14 @@ public abstract class PointerInputHandler : InputHandler {
 		protected set {
 			m_numPointer = value;
 
-			m_prevPointerPositions = new Vector2[value];
+			m_pointerStartPositions = new Vector2[value];
 			m_pointerDown = new bool[value];
 
 			m_stationaryTimes = new float[value];
 			m_gestureReady = new bool[value];
 
 			for(int l_PointCntr = 0; l_PointCntr < value; l_PointCntr++) {
-				m_prevPointerPositions[l_PointCntr] = Vector2.zero;
+				m_pointerStartPositions[l_PointCntr] = Vector2.zero;
 				m_stationaryTimes[l_PointCntr] = 0.0f;
 				m_pointerDown[l_PointCntr] = false;
 				m_gestureReady[l_PointCntr] = true;
@@ -100,9 +100,9 @@ public abstract class PointerInputHandler : InputHandler {
 
 	protected virtual void OnPointerDown(int _id, Vector2 _pos) {
 
-		// m_prevPointerPositions holds the press-start point, so every later move measures from
+		// m_pointerStartPositions holds the press-start point, so every later move measures from
 		// where the press began.
-		m_prevPointerPositions[_id] = _pos;
+		m_pointerStartPositions[_id] = _pos;
 
 		m_pointerDown[_id] = true;
 		m_stationaryTimes[_id] = 0.0f;
@@ -125,10 +125,10 @@ public abstract class PointerInputHandler : InputHandler {
 		m_stationaryTimes[_id] += Time.deltaTime;
 		
 		//Pos change since last slide
-		Vector2 moveDistVec = _pos - m_prevPointerPositions[_id];
-		float   moveDistMag = moveDistVec.sqrMagnitude;
+		Vector2 moveDistVec = _pos - m_pointerStartPositions[_id];
+		float   moveDistSqr = moveDistVec.sqrMagnitude;
 
-		if (moveDistMag > m_minPointerMoveDistanceSqr) {
+		if (moveDistSqr > m_minPointerMoveDistanceSqr) {
 			if (onPointerMoveCallback != null) {
 				onPointerMoveCallback(_id, _pos);
 			}
@@ -136,13 +136,13 @@ public abstract class PointerInputHandler : InputHandler {
 		}
 		
 		// The swipe thresholds are in pixels, as the minimum move is, and compared squared.
-		float swipeScale = moveDistVec.sqrMagnitude;
+		float swipeDistSqr = moveDistVec.sqrMagnitude;
 		
 		// A long swipe fires at once; a shorter one fires only after the pointer has been down for
 		// m_maxStationaryTime.
-		if (swipeScale >= m_maxSwipeDistanceSqr || 
+		if (swipeDistSqr >= m_maxSwipeDistanceSqr || 
 			(m_stationaryTimes[_id] >= m_maxStationaryTime && 
-			 swipeScale >= m_swipeDistanceSqr)) {
+			 swipeDistSqr >= m_swipeDistanceSqr)) {
 			direction = GetSwipeResult(moveDistVec);
 			// Clearing the flag ends the gesture, so the same press yields no further direction
 			// until release.
@@ -154,13 +154,13 @@ public abstract class PointerInputHandler : InputHandler {
 
 	protected virtual InputDirection OnPointerUp(int _id, Vector2 _pos) {
 		//Pos change since last slide
-		Vector2 moveDistVec = _pos - m_prevPointerPositions[_id];
+		Vector2 moveDistVec = _pos - m_pointerStartPositions[_id];
 		InputDirection direction = InputDirection.NONE;
 
 		// Release fires only when no swipe has fired during the move.
 		if (m_gestureReady[_id]) {
-			float swipeScale = moveDistVec.sqrMagnitude;
-			if (swipeScale >= m_swipeDistanceSqr) {
+			float swipeDistSqr = moveDistVec.sqrMagnitude;
+			if (swipeDistSqr >= m_swipeDistanceSqr) {
 				direction = GetSwipeResult(moveDistVec);
 			}			
 		}
@@ -194,7 +194,7 @@ public abstract class PointerInputHandler : InputHandler {
 				}
 
 				//reset values
-				m_prevPointerPositions[l_PointCntr] = Vector2.zero;
+				m_pointerStartPositions[l_PointCntr] = Vector2.zero;
 				m_stationaryTimes[l_PointCntr] = 0.0f;
 				m_pointerDown[l_PointCntr] = false;
 				m_gestureReady[l_PointCntr] = true;

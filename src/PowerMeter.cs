@@ -36,13 +36,13 @@ public class PowerMeter : GamePlayUI
 
     private void Start ()
     {
-        ItemManager item = ItemManager.instance;
+        ItemManager itemManager = ItemManager.instance;
 
-        if( null != item )
+        if( null != itemManager )
         {
-            item.onPlayerPickupItem += OnPlayerPickupItem;
-            item.onEffectAlmostStop += OnItemEffectAlmostStop;
-            item.onEffectStop += OnItemEffectEnd;
+            itemManager.onPlayerPickupItem += OnPlayerPickupItem;
+            itemManager.onEffectAlmostStop += OnItemEffectAlmostStop;
+            itemManager.onEffectStop += OnItemEffectEnd;
         }
 
         gameObject.SetActive(false);

@@ -22,9 +22,9 @@ public class ShareButton : CustomBehaviour
 			return;
 		}
 
-		var _shareShop = Instantiate(m_sharePopupPrefab) as Popup;
-		_shareShop.onCloseCallback += OnPopupClosed;
-		_shareShop.Show();
+		var sharePopup = Instantiate(m_sharePopupPrefab) as Popup;
+		sharePopup.onCloseCallback += OnPopupClosed;
+		sharePopup.Show();
 	}
 
 	private void OnPopupClosed(Popup popup, Popup.Result result)

@@ -88,9 +88,9 @@ public class ShareRewardButton : MonoBehaviour
 			return;
 		}
 
-		var _shareShop = Instantiate(m_sharePopupPrefab) as Popup;
-		_shareShop.onCloseCallback += OnPopupClosed;
-		_shareShop.Show();
+		var sharePopup = Instantiate(m_sharePopupPrefab) as Popup;
+		sharePopup.onCloseCallback += OnPopupClosed;
+		sharePopup.Show();
 	}
 
 	private void OnPopupClosed(Popup popup, Popup.Result result)

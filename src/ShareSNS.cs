@@ -136,8 +136,8 @@ public class ShareSNS : ZenvaVio.CustomBehaviour
 	private string GetShareMessage()
 	{
 		// Open localizmation dictionary.
-		Localization localizationGameObject = Localization.instance;
-		if (null == localizationGameObject)
+		Localization localization = Localization.instance;
+		if (null == localization)
 		{
 			Debug.LogWarning("[UILocalize] Localization gameobject is not found.");
 			return string.Empty;
@@ -150,13 +150,13 @@ public class ShareSNS : ZenvaVio.CustomBehaviour
 		int highScore = PlayerPersistantData.instance.highScore;
 
 		// Random message based on message type.
-		string sharedMessage = string.Empty;
+		string sharedMessage;
 		switch (m_messageType)
 		{
 		case MessageType.SHARE_FRIEND:
 			{
 				int messageIndex = Random.Range(0, SHARE_FRIEND_MSG_IDS.Length);
-				sharedMessage = localizationGameObject.Get(SHARE_FRIEND_MSG_IDS[messageIndex]);
+				sharedMessage = localization.Get(SHARE_FRIEND_MSG_IDS[messageIndex]);
 				break;
 			}
 			
@@ -164,7 +164,7 @@ public class ShareSNS : ZenvaVio.CustomBehaviour
 		default:
 			{
 				int messageIndex = Random.Range(0, SHARE_ME_MSG_IDS.Length);
-				sharedMessage = localizationGameObject.Get(SHARE_ME_MSG_IDS[messageIndex]);
+				sharedMessage = localization.Get(SHARE_ME_MSG_IDS[messageIndex]);
 				break;
 			}
 		}

@@ -70,12 +70,12 @@ public class ShopItemUI : CustomBehaviour
 		if (null == _item)
 			return;
 
-		int currentTier = (int)_item.itemType;
+		int itemTypeIndex = (int)_item.itemType;
 
 		if (m_icons != null)
 		{
 			for (int i = 0; i < m_icons.Length; ++i)
-				m_icons[i].gameObject.SetActive(i == currentTier);
+				m_icons[i].gameObject.SetActive(i == itemTypeIndex);
 		}
 
 		if (null != m_itemName)

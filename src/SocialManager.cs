@@ -104,7 +104,7 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 		}
 	}
 	#endregion
-	#region Word
+	#region Callbacks
 	void OnApplicationPause(bool pause)
 	{
 		if (pause)
@@ -319,9 +319,9 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 				m_friendIDs = Util.DeserializeJSONFriends(result.Text);
 				if (null != m_friendIDs)
 				{
-					var query2 = new ParseQuery<PlayerInfo>().WhereContainedIn("fbid", m_friendIDs).OrderByDescending("score").Limit(50);
+					var scoreQuery = new ParseQuery<PlayerInfo>().WhereContainedIn("fbid", m_friendIDs).OrderByDescending("score").Limit(50);
 					Debug.Log("Fetching player scores from Parse.");
-					query2.FindAsync().ContinueWith((Task<IEnumerable<PlayerInfo>> t) =>
+					scoreQuery.FindAsync().ContinueWith((Task<IEnumerable<PlayerInfo>> t) =>
 					                                {
 						var friends = t.IsFaulted ? null : t.Result.ToList();
 						Debug.Log(t.IsFaulted ? t.Exception.Message : "Player scores downloaded. There are " + friends.Count + " Players.");
@@ -397,15 +397,15 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 			{
 				Debug.Log("Cant find existing player, create new object.");
 				// Cant find exisitng player, create new obj.
-				PlayerInfo score_new = new PlayerInfo()
+				PlayerInfo newPlayerInfo = new PlayerInfo()
 				{
 					Name = fbName,
 					Score = highscore,
 					Distance = distance,
 					PictureURL = pictureURL
 				};
-				score_new["fbid"] = hashedId;
-				score_new.SaveAsync().ContinueWith((Task s) =>
+				newPlayerInfo["fbid"] = hashedId;
+				newPlayerInfo.SaveAsync().ContinueWith((Task s) =>
 				                                   {
 					Debug.Log(s.IsFaulted ? s.Exception.Message : "Score saved successfully.");
 				}
@@ -552,15 +552,15 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 	{
 		public static Dictionary<string, string> DeserializeJSONProfile(string response)
 		{
-			var agent = Json.Deserialize(response) as Dictionary<string, object>;
+			var profile = Json.Deserialize(response) as Dictionary<string, object>;
 			object temp;
 			var dict = new Dictionary<string, string>();
-			if (agent.TryGetValue("name", out temp))
+			if (profile.TryGetValue("name", out temp))
 			{
 				dict["name"] = (string)(temp);
 			}
 
-			if (agent.TryGetValue("picture", out temp))
+			if (profile.TryGetValue("picture", out temp))
 			{
 				dict["picture_url"] = DeserializePictureURLObject(temp);
 			}
