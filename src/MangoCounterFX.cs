@@ -142,7 +142,7 @@ public class MangoCounterFX : MonoBehaviour
 			else
 			{
 				// leader
-				Transform transform = m_particles[i].gameObject.transform;
+				Transform leader = m_particles[i].gameObject.transform;
 				Dir dir = m_particles[i].dir;
 				float speed = Time.deltaTime * m_speed;
 
@@ -150,11 +150,11 @@ public class MangoCounterFX : MonoBehaviour
 				{
 				case Dir.Right:
 					
-					transform.Translate(speed, 0, 0);
+					leader.Translate(speed, 0, 0);
 					
-					if(transform.localPosition.x >= m_container.width)
+					if(leader.localPosition.x >= m_container.width)
 					{
-						transform.SetLocalX( m_container.width );
+						leader.SetLocalX( m_container.width );
 						m_particles[i].NextDir ();
 					}
 
@@ -162,11 +162,11 @@ public class MangoCounterFX : MonoBehaviour
 
 				case Dir.Down:
 					
-					transform.Translate(0, -speed, 0);
+					leader.Translate(0, -speed, 0);
 					
-					if(transform.localPosition.y <= -m_container.height*0.5f)
+					if(leader.localPosition.y <= -m_container.height*0.5f)
 					{
-						transform.SetLocalY( -m_container.height*0.5f);
+						leader.SetLocalY( -m_container.height*0.5f);
 						m_particles[i].NextDir ();
 					}
 
@@ -174,11 +174,11 @@ public class MangoCounterFX : MonoBehaviour
 					
 				case Dir.Left:
 					
-					transform.Translate(-speed, 0, 0);
+					leader.Translate(-speed, 0, 0);
 					
-					if(transform.localPosition.x <= 0.0f)
+					if(leader.localPosition.x <= 0.0f)
 					{
-						transform.SetLocalX( 0.0f );
+						leader.SetLocalX( 0.0f );
 						m_particles[i].NextDir ();
 						return;
 					}
@@ -187,11 +187,11 @@ public class MangoCounterFX : MonoBehaviour
 					
 				case Dir.Up:
 					
-					transform.Translate(0, speed, 0);
+					leader.Translate(0, speed, 0);
 					
-					if(transform.localPosition.y >= m_container.height*0.5f)
+					if(leader.localPosition.y >= m_container.height*0.5f)
 					{
-						transform.SetLocalY( m_container.height*0.5f );
+						leader.SetLocalY( m_container.height*0.5f );
 						m_particles[i].NextDir ();
 						return;
 					}

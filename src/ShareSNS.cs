@@ -172,8 +172,8 @@ public class ShareSNS : ZenvaVio.CustomBehaviour
         string url = "http://short.example/game2014";
 
         // Attach target URL
-        string encodedMessage = string.Format(sharedMessage, highScore, url);
-		Debug.Log(encodedMessage);
+        string formattedMessage = string.Format(sharedMessage, highScore, url);
+		Debug.Log(formattedMessage);
 		if (null != SocialManager.instance)
 		{
 			// Only friend shares can earn the reward. This marks a share as pending before the
@@ -184,7 +184,7 @@ public class ShareSNS : ZenvaVio.CustomBehaviour
 				PlayerPersistantData.instance.socialData.SetFlagForShareSNS(true, true);
 			}
 		}
-		return encodedMessage;
+		return formattedMessage;
 	}
 
 	public void OnFacebookSelected()

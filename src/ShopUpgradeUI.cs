@@ -28,8 +28,8 @@ public class ShopUpgradeUI : CustomBehaviour
 		if (null == m_itemUIPrefab || null == m_itemRoot)
 			return;
 
-		ShopItem [] shop_items = shopManager.items;
-		foreach( ShopItem shopItem in shop_items )
+		ShopItem [] shopItems = shopManager.items;
+		foreach( ShopItem shopItem in shopItems )
 		{
 			ShopItemUI obj = GameObject.Instantiate(m_itemUIPrefab) as ShopItemUI;
 			obj.gameObject.name = shopItem.itemName;

@@ -367,7 +367,7 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 
 		PlayerInfo playerInfo = PlayerPersistantData.instance.socialData.player;
 
-		String fbid = FB.UserId;
+		string fbid = FB.UserId;
 		if (playerInfo == null)
 		{
 			Debug.Log("SocialManager.UploadPlayerInfo error: PlayerInfo has not been created in SocialData.");
@@ -578,8 +578,8 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 				List<string> friendIDs = new List<string>();
 				foreach (Dictionary<string, object> row in rows)
 				{
-					string fb_id = row["uid"] as string;
-					string hashedID = HashUtils.GetHashString(fb_id);
+					string fbId = row["uid"] as string;
+					string hashedID = HashUtils.GetHashString(fbId);
 					friendIDs.Add(hashedID);
 				}
 				return friendIDs;
