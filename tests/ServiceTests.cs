@@ -30,7 +30,6 @@ public class ServiceTests : GameTest
 		Engine.SetKey(KeyCode.Escape, false);
 	}
 
-	// J1
 	[Fact]
 	public void BootMakesEachServiceOnceStartsGamePlayThenStartScreenAndServicesLiveOn()
 	{
@@ -53,7 +52,6 @@ public class ServiceTests : GameTest
 		NoEngineErrors();
 	}
 
-	// J21
 	[Fact]
 	public void MusicAndEffectsFollowTheScreensTheRunAndItsPopups()
 	{
@@ -81,7 +79,6 @@ public class ServiceTests : GameTest
 		NoEngineErrors();
 	}
 
-	// J22
 	[Fact]
 	public void NavigationButtonsLoadTheirLevelsAskFirstAndOpenTheStore()
 	{
