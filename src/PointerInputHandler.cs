@@ -135,14 +135,12 @@ public abstract class PointerInputHandler : InputHandler {
 			Debug.Log(string.Format("[{0}] Pointer Move: {1}", GetType().ToString(), _pos));
 		}
 		
-		// The swipe thresholds are in pixels, as the minimum move is, and compared squared.
-		float swipeDistSqr = moveDistVec.sqrMagnitude;
-		
-		// A long swipe fires at once; a shorter one fires only after the pointer has been down for
+		// The swipe thresholds are in pixels, as the minimum move is, and compared squared. A long
+		// swipe fires at once; a shorter one fires only after the pointer has been down for
 		// m_maxStationaryTime.
-		if (swipeDistSqr >= m_maxSwipeDistanceSqr || 
+		if (moveDistSqr >= m_maxSwipeDistanceSqr || 
 			(m_stationaryTimes[_id] >= m_maxStationaryTime && 
-			 swipeDistSqr >= m_swipeDistanceSqr)) {
+			 moveDistSqr >= m_swipeDistanceSqr)) {
 			direction = GetSwipeResult(moveDistVec);
 			// Clearing the flag ends the gesture, so the same press yields no further direction
 			// until release.
