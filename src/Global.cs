@@ -29,7 +29,7 @@ public static class Global
     /// <summary>
     /// Each call looks the layer up by name; a name missing from the project settings yields -1.
     /// </summary>
-    public static int playerLayer        { get { return LayerMask.NameToLayer(PLAYER_TAG); } }
+    public static int playerLayer       { get { return LayerMask.NameToLayer(PLAYER_TAG); } }
     public static int obstacleLayer     { get { return LayerMask.NameToLayer(OBSTACLE_TAG); } }
     public static int rollLayer         { get { return LayerMask.NameToLayer("Roll"); } }
     public static int wallLayer         { get { return LayerMask.NameToLayer("Wall"); } }
